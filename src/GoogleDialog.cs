@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Button callbacks for the dialog; each forwards to the shared SDK manager instance, which must
+/// exist before any button is pressed.
+/// </summary>
+public class GoogleDialog : MonoBehaviour {
+
+	public void LikeBtnCallback()
+	{
+		GameSDKManager.s_instance.GoogleLike();
+	}
+
+	public void ShareBtnCallback()
+	{
+		GameSDKManager.s_instance.GoogleShare ();
+	}
+
+	public void RankBtnCallback()
+	{
+		GameSDKManager.s_instance.GoogleLB ();
+	}
+
+	public void CloseBtnCallback()
+	{
+		gameObject.SetActive (false);
+	}
+}
