@@ -153,7 +153,7 @@ public class BridleManager : MonoBehaviour {
 			isVibrating = true;
 			movement.GetComponent<TargetMovement> ().isTiming = false;
 			vibrateMovement.GetComponent<TargetMovement> ().ResetParam ();
-			if(GameDataManager.gameMode == GameMode.normal)
+			if(GameDataManager.gameMode == GameMode.train)
 			{
 				GameLevTargetManager.AddAwardWhenHitBridle (Allscore);
 			}

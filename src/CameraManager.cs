@@ -201,7 +201,7 @@ public class CameraManager : MonoBehaviour {
 		if (curStatus == ShootStatus.drawArrow) {
 
 		}else if(curStatus == ShootStatus.shooting){
-			if (shootController.shootResult != ShootResult.none) {
+			if (shootController.shootResult != ShootResult.outBridle) {
 				if (GameDataManager.gameMode == GameMode.challenge) {
 					CameraFollowArrow ();
 				} else {
@@ -510,9 +510,9 @@ public class CameraManager : MonoBehaviour {
 	public void ChangeCamera(){
 		ShootManager shootController = shootPlayer.GetComponent<ShootManager> ();
 		ShootStatus curStatus = shootController.getShootStatus ();
-		// Only one camera is active at a time. It is the map camera in map status and the shoot
+		// Only one camera is active at a time. It is the map camera in idle status and the shoot
 		// camera otherwise.
-		if (curStatus == ShootStatus.map) {
+		if (curStatus == ShootStatus.idle) {
 			mapCamera.gameObject.SetActive (true);
 			shootCamera.gameObject.SetActive (false);
 			curCamera = mapCamera;

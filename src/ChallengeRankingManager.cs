@@ -161,6 +161,7 @@ public class ChallengeRankingManager : MonoBehaviour
 
 		string picUrl=pglbInfo.headUri;
 		Image headImage = item.transform.Find ("imgHead").GetComponent<Image> ();
+		DownloadPicture(picUrl,headImage);
 	}
 	/// <summary>
 	/// Loads the itemeF rmFB.

@@ -44,9 +44,8 @@ public class GameObjShake : MonoBehaviour
     {
         if (shake > 0)
         {
-            // Offsets span -1 to -1 + shakeAmount per axis; with the default 0.7 they are always
-            // negative, biasing toward the lower left.
-            Vector3 randomVec = new Vector3(-1 + Random.value * shakeAmount, -1 + Random.value * shakeAmount, 0);
+            // Offsets span -shakeAmount to +shakeAmount per axis, around the rest place.
+            Vector3 randomVec = new Vector3((Random.value * 2 - 1) * shakeAmount, (Random.value * 2 - 1) * shakeAmount, 0);
             randomVec = randomVec * frame;
             camTransform.localPosition = originalPos + randomVec;
 

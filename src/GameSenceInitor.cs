@@ -32,7 +32,7 @@ public class GameSenceInitor : MonoBehaviour {
         {
             bridlePrefabName = "LineMoveBridle";
         }
-        else if (moveType == MoveType.stand)
+        else if (moveType == MoveType.stationary)
         {
             bridlePrefabName = "StandBridle";
         }

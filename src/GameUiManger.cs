@@ -774,7 +774,7 @@ public class GameUiManger : MonoBehaviour
         // replaced by GameConfig.defaultRank. For example, bestRank 50 and rank 42 show "+8" and
         // save 42 as the new best.
         if (ChallengeDataManager.rank < bestRank) {
-            palRank.gameObject.SetActive(false);
+            palRank.gameObject.SetActive(true);
 
             int rankRise = 0;
             rankRise = bestRank - ChallengeDataManager.rank;

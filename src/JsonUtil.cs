@@ -23,7 +23,7 @@ public class JsonUtil
             levData.bridleMoveType = (MoveType)levLink[i]["bridleMoveType"].AsInt;
             levData.isOverAdvance = levLink[i]["isOverAdvance"].AsBool;
             // // 默认是不运动，如果有运动，则添加非0值
-            if (levData.bridleMoveType == MoveType.noMove)
+            if (levData.bridleMoveType == MoveType.stationary)
             {
                 levData.bridleMoveRange = 0;
                 levData.bridleMoveCycle = 0;
@@ -221,7 +221,7 @@ public class JsonUtil
             levData.isOverAdvance = levLink[i]["isOverAdvance"].AsBool;
 
             // 默认是不运动，如果有运动，则添加非0值
-            if (levData.bridleMoveType == MoveType.noMove)
+            if (levData.bridleMoveType == MoveType.stationary)
             {
                 levData.bridleMoveRange = 0;
                 levData.bridleMoveCycle = 0;
@@ -262,7 +262,7 @@ public class JsonUtil
 			levData.bridleMoveType = (MoveType)levLink[i]["bridleMoveType"].AsInt;
 			levData.isOverAdvance = levLink[i]["isOverAdvance"].AsBool;
 			// // 默认是不运动，如果有运动，则添加非0值
-			if (levData.bridleMoveType == MoveType.noMove)
+			if (levData.bridleMoveType == MoveType.stationary)
 			{
 				levData.bridleMoveRange = 0;
 				levData.bridleMoveCycle = 0;

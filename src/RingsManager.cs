@@ -36,8 +36,8 @@ public class RingsManager:MonoBehaviour {
     //刷新UI
     public void RefreshUi()
     {
-        // Arcade shows progress against the first target's pass value, e.g. "35/50".
-        if (GameDataManager.gameMode == GameMode.arcade)
+        // Training shows progress against the first target's pass value, e.g. "35/50".
+        if (GameDataManager.gameMode == GameMode.train)
         {
             text.text = totalScore.ToString() + "/" + GameLevTargetManager.GetTargetConf(0).passData;
         }

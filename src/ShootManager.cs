@@ -422,7 +422,7 @@ public class ShootManager : MonoBehaviour {
             status = ShootStatus.Sucess;
 
             //check
-            GameLevTargetManager.BalanceAwardWhenFinish();
+            GameLevTargetManager.BalanceAwardWhenFinish(true);
 
             if (GameDataManager.gameMode == GameMode.train)
             {
@@ -1070,7 +1070,7 @@ public class ShootManager : MonoBehaviour {
         float initWindSpeed = environmentManager.windImpulse / arrowRigibody.mass;
 
         // LEFT pushes toward +x; every other direction pushes toward -x.
-        if (environmentManager.windDirection == WIND_DIRECTON.LEFT)
+        if (environmentManager.windDirection == WindDirection.left)
         {
             windOffset.x = initWindSpeed * ShootTime;
         }
@@ -1130,7 +1130,7 @@ public class ShootManager : MonoBehaviour {
                 alreadyCnt++;
 
                 //if show set the state
-                GameLevTargetManager.SetPassed(i);
+                GameLevTargetManager.SetPassed(i, true);
                 ret = true;
             }
         }

@@ -25,7 +25,7 @@ public class UmengTrack
 	/// <param name="spara2">Spara2.</param>
 	/// <param name="fpara1">Fpara1.</param>
 	/// <param name="fpara2">Fpara2.</param>
-	public static void Track(UmengTrack.TRACK_ID id, int para1, string spara1, string spara2, float fpara1, float fpara2)
+	public static void Track(UmengTrack.TRACK_ID id, int para1, string spara1, string spara2 = "", float fpara1 = 0, float fpara2 = 0)
 	{
 		// Logs on every platform, but the event is sent only on Android; elsewhere the call does
 		// nothing else.

@@ -1,0 +1,159 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Answers GameSDKManager's sign-in and leaderboard requests where there is no SDK
+/// (GameConfig.isUseSDK false), as the Android helper does on success: each request calls the
+/// matching OnMessage handler at once, with a payload in the shape that handler parses.
+/// The board is the local player, who scores the saved best challenge rings, and a few sample
+/// archers with fixed scores; the Facebook friends are the same.
+/// </summary>
+public static class SDKTestCaseManager
+{
+	const string selfId = "g00000000000000000000";
+	const string selfName = "LocalArcher";
+
+	static string[] sampleIds = {
+		"g00000000000000000001", "g00000000000000000002", "g00000000000000000003", "g00000000000000000004",
+		"g00000000000000000005", "g00000000000000000006", "g00000000000000000007"
+	};
+	static string[] sampleNames = {
+		"SampleArcher001", "SampleArcher002", "SampleArcher003", "SampleArcher004",
+		"SampleArcher005", "SampleArcher006", "SampleArcher007"
+	};
+	// Highest first.
+	static int[] sampleScores = { 480, 400, 320, 250, 180, 120, 60 };
+
+	/**-------------------------Google-------------------------**/
+	public static void TestGGPLoginSuccess() {
+		GameSDKManager.s_instance.OnMessageGoogleLogin("true");
+	}
+
+	public static void TestLoadGGPSelfLBSuccess() {
+		GameSDKManager.s_instance.OnMessageLoadSelfGGPLB(SelfLBJson());
+	}
+
+	public static void TestUpdateGGPSelfLBSuccess() {
+		GameSDKManager.s_instance.OnMessageUpdateSelfGGPLB(SelfLBJson());
+	}
+
+	public static void TestLoadGGPLBSuccess() {
+		List<GooglePlayScoreInfo> board = BuildBoard();
+		string str = "{\"data\":[";
+		for (int i = 0; i < board.Count; i++) {
+			if (i > 0) {
+				str += ",";
+			}
+			str += LBEntryJson(board[i]);
+		}
+		str += "]}";
+		GameSDKManager.s_instance.OnMessageLoadGGPLB(str);
+	}
+
+	/**-------------------------Facebook-------------------------**/
+	public static void TestFBLoginSuccess() {
+		GameSDKManager.s_instance.OnMessageFacebookLogin("true");
+	}
+
+	public static void TestFBGetSelfInfoSuccess() {
+		string str = "{\"id\":" + Quote(selfId) + ",\"name\":" + Quote(selfName) + "," + PictureJson() + "}";
+		GameSDKManager.s_instance.OnMessageFBGetSelfInfo(str);
+	}
+
+	// The own score is read from the first item's "data".
+	public static void TestFBGetSelfScoreSuccess() {
+		GameSDKManager.s_instance.OnMessageFacebookGetScore("[" + FBScoresJson() + "]");
+	}
+
+	public static void TestFBUpSocreSuccess() {
+		GameSDKManager.s_instance.OnMessageFacebookUpload("true");
+	}
+
+	public static void TestFBGetRankScoreSuccess() {
+		GameSDKManager.s_instance.OnMessageFacebookGetScore(FBScoresJson());
+	}
+
+	// v is the friend's place in the list that TestFBGetRankScoreSuccess gave.
+	public static void TestFBGetRankUsrInfoSuccess(int v) {
+		FacebookUserInfo info = (FacebookUserInfo)GameSDKManager.s_instance.GetFacebookRankList()[v];
+		string str = "{\"id\":" + Quote(info.id) + "," + PictureJson() + "}";
+		GameSDKManager.s_instance.OnMessageFacebookGetUserInfo(str);
+	}
+
+	/**-------------------------Data-------------------------**/
+	/// <summary>
+	/// The sample archers and the local player, highest score first and ranked 1, 2, ...; a sample
+	/// archer with the same score stays ahead of the player. A best of 200 ranks 5th.
+	/// </summary>
+	static List<GooglePlayScoreInfo> BuildBoard() {
+		List<GooglePlayScoreInfo> board = new List<GooglePlayScoreInfo>();
+		for (int i = 0; i < sampleIds.Length; i++) {
+			board.Add(NewEntry(sampleIds[i], sampleNames[i], sampleScores[i]));
+		}
+
+		int best = ChallengeDataManager.GetChallengeBestRings();
+		int index = 0;
+		while (index < board.Count && board[index].score >= best) {
+			index++;
+		}
+		board.Insert(index, NewEntry(selfId, selfName, best));
+
+		for (int i = 0; i < board.Count; i++) {
+			board[i].rank = i + 1;
+		}
+		return board;
+	}
+
+	static GooglePlayScoreInfo NewEntry(string id, string name, int score) {
+		GooglePlayScoreInfo info = new GooglePlayScoreInfo();
+		info.id = id;
+		info.name = name;
+		info.score = score;
+		// There is no picture without the SDK.
+		info.headUri = string.Empty;
+		return info;
+	}
+
+	static string SelfLBJson() {
+		List<GooglePlayScoreInfo> board = BuildBoard();
+		for (int i = 0; i < board.Count; i++) {
+			if (board[i].id == selfId) {
+				return "{\"data\":" + LBEntryJson(board[i]) + "}";
+			}
+		}
+		return string.Empty;
+	}
+
+	// {"user":{"id","name"},"headUri","score","rank"}
+	static string LBEntryJson(GooglePlayScoreInfo info) {
+		return "{\"user\":{\"id\":" + Quote(info.id) + ",\"name\":" + Quote(info.name) + "}"
+			+ ",\"headUri\":" + Quote(info.headUri)
+			+ ",\"score\":" + info.score
+			+ ",\"rank\":" + info.rank + "}";
+	}
+
+	// {"data":[{"user":{"id","name"},"score"}, ...]}
+	static string FBScoresJson() {
+		List<GooglePlayScoreInfo> board = BuildBoard();
+		string str = "{\"data\":[";
+		for (int i = 0; i < board.Count; i++) {
+			if (i > 0) {
+				str += ",";
+			}
+			str += "{\"user\":{\"id\":" + Quote(board[i].id) + ",\"name\":" + Quote(board[i].name) + "}"
+				+ ",\"score\":" + board[i].score + "}";
+		}
+		str += "]}";
+		return str;
+	}
+
+	// "picture":{"data":{"url"}}
+	static string PictureJson() {
+		return "\"picture\":{\"data\":{\"url\":" + Quote(string.Empty) + "}}";
+	}
+
+	// The ids and names here hold no quote or backslash, so they need no escaping.
+	static string Quote(string str) {
+		return "\"" + str + "\"";
+	}
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+// The game keeps its state in statics, as it does in one Unity process: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts as a fresh start of the game would: a reset engine, empty PlayerPrefs and the
+/// game's static state as it is before any scene has run. Exceptions the game throws inside the
+/// host loop (which the engine logs and goes on from) fail the test.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    const BindingFlags StaticFields = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    static Dictionary<FieldInfo, object> initialStatics;
+
+    protected GameTest()
+    {
+        Host.Reset();
+        Host.EchoLog = false;
+        PlayerPrefs.DeleteAll();
+        if (initialStatics == null)
+        {
+            initialStatics = new Dictionary<FieldInfo, object>();
+            foreach (Type type in typeof(LoadingManager).Assembly.GetTypes())
+            {
+                if (type.ContainsGenericParameters || type.Name.StartsWith("<")) continue;
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                foreach (FieldInfo field in type.GetFields(StaticFields))
+                    if (!field.IsLiteral) initialStatics[field] = Clone(field.GetValue(null));
+            }
+        }
+        foreach (KeyValuePair<FieldInfo, object> entry in initialStatics)
+            entry.Key.SetValue(null, Clone(entry.Value));
+    }
+
+    public virtual void Dispose()
+    {
+        Assert.Empty(Host.Exceptions);
+    }
+
+    static object Clone(object value)
+    {
+        if (value == null || value is string || value is Delegate || value is UnityEngine.Object || value is Type) return value;
+        Type type = value.GetType();
+        if (type.IsPrimitive || type.IsEnum) return value;
+        if (value is Array array)
+        {
+            Array copy = (Array)array.Clone();
+            if (array.Rank == 1)
+                for (int i = 0; i < array.Length; i++) copy.SetValue(Clone(array.GetValue(i)), i);
+            return copy;
+        }
+        object result = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+        for (Type t = type; t != null; t = t.BaseType)
+            foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                field.SetValue(result, Clone(field.GetValue(value)));
+        return result;
+    }
+}
