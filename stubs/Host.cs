@@ -65,6 +65,15 @@ namespace UnityEngine
             DG.Tweening.TweenHost.Clear();
         }
 
+        /// <summary>A new start of the program: Unity saves PlayerPrefs on quit, then Reset, and the new
+        /// start reads the saved PlayerPrefs again.</summary>
+        public static void Restart()
+        {
+            PlayerPrefs.Save();
+            Reset();
+            PlayerPrefs.Reload();
+        }
+
         /// <summary>How a scene's objects are built (the builder makes GameObjects, adds components, sets fields).</summary>
         public static void RegisterScene(string name, Action build)
         {

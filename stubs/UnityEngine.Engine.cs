@@ -128,6 +128,13 @@ namespace UnityEngine
             return d;
         }
 
+        /// <summary>Reads the saved file again, as a new start of the program does.</summary>
+        internal static void Reload()
+        {
+            prefs.Clear();
+            foreach (KeyValuePair<string, object> kv in Load()) prefs[kv.Key] = kv.Value;
+        }
+
         public static void Save()
         {
             var o = prefs.ToDictionary(kv => kv.Key, kv => new Dictionary<string, object>

@@ -21,8 +21,20 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Host.Reset();
-        Host.EchoLog = false;
         PlayerPrefs.DeleteAll();
+        ResetStatics();
+    }
+
+    /// <summary>A new start of the game: the engine and statics as in a fresh process, the saved PlayerPrefs kept.</summary>
+    protected void Restart()
+    {
+        Host.Restart();
+        ResetStatics();
+    }
+
+    static void ResetStatics()
+    {
+        Host.EchoLog = false;
         if (initialStatics == null)
         {
             initialStatics = new Dictionary<FieldInfo, object>();
