@@ -255,6 +255,7 @@ public class MissionUIManager : MonoBehaviour
     IEnumerator AwardGoldOneByOne(int index)
     {
         GameLevData missionData = MissionDataManager.GetCurMissionData(index);
+        Vector3 ticketPos = contentMissions.transform.GetChild(index).Find("btmTicket").position;   // the item fades out within 0.5 s
         int awardImgCount = 30;
         float flyDistance = Screen.height;
         float posXRange = Screen.width/2-10;
@@ -284,8 +285,7 @@ public class MissionUIManager : MonoBehaviour
         if (missionData.degreeOfDifficulty >= GameConfig.minDiffAwardTicket)
         {
             GameDataManager.ChangeTicket(1);
-            Vector3 initPos = contentMissions.transform.GetChild(index).transform.Find("btmTicket").position;
-            showAwardTicket(initPos);
+            showAwardTicket(ticketPos);
         }
         txtGold.text = GameDataManager.gold.ToString();
         txtTicket.text = GameDataManager.ticket.ToString();

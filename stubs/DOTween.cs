@@ -292,12 +292,13 @@ namespace DG.Tweening
             return n;
         }
 
-        /// <summary>Runs a callback; an exception in it is logged, as DOTween's safe mode does.</summary>
+        /// <summary>Runs a callback; an exception in it is logged, as DOTween's safe mode does, and kept
+        /// with the host's other exceptions.</summary>
         internal static void Fire(TweenCallback cb)
         {
             if (cb == null) return;
             try { cb(); }
-            catch (Exception e) { Debug.LogWarning("DOTween: an error inside a tween callback was caught: " + e); }
+            catch (Exception e) { Host.Exceptions.Add(e); Debug.LogWarning("DOTween: an error inside a tween callback was caught: " + e); }
         }
     }
 

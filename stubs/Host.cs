@@ -30,6 +30,8 @@ namespace UnityEngine
         public static List<Exception> Exceptions { get; } = new List<Exception>();
         /// <summary>Calls made through the Android bridge (AndroidJavaClass/AndroidJavaObject).</summary>
         public static List<AndroidCall> AndroidCalls { get; } = new List<AndroidCall>();
+        /// <summary>What the Android bridge answers a method by name (a test's own setting; else the default value).</summary>
+        public static Dictionary<string, object> AndroidAnswers { get; } = new Dictionary<string, object>();
 
         public sealed class AndroidCall
         {
@@ -61,7 +63,7 @@ namespace UnityEngine
             Time.Reset(); Input.Reset(); Screen.Reset();
             Application.currentPlatform = Application.RealPlatform;
             QuitCalled = false; CurrentScene = ""; SceneHistory.Clear();
-            LogMessages.Clear(); Exceptions.Clear(); AndroidCalls.Clear();
+            LogMessages.Clear(); Exceptions.Clear(); AndroidCalls.Clear(); AndroidAnswers.Clear();
             DG.Tweening.TweenHost.Clear();
         }
 
@@ -85,10 +87,13 @@ namespace UnityEngine
         /// run after the whole scene exists, in creation order, for active objects.</summary>
         public static void LoadScene(string name)
         {
+            // Unity finds a scene by name whatever its case: the registered name is the scene's.
+            name = sceneOrder.Find(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) ?? name;
             CurrentScene = name; SceneHistory.Add(name); Time.levelLoadTime = Time.time;
             BeginBatch();
             try { if (scenes.TryGetValue(name, out Action build)) build?.Invoke(); }
             finally { EndBatch(); }
+            ProcessDestroys();   // an object that destroys itself in Awake is gone before any Start, as in Unity
         }
 
         /// <summary>A GameObject outside the scene (a prefab asset): not found, not run, not unloaded;
@@ -208,7 +213,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly List<(Object obj, float due)> destroyQueue = new List<(Object, float)>();
-        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
         static readonly List<string> sceneOrder = new List<string>();
         static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         static string pendingScene;

@@ -492,9 +492,11 @@ namespace UnityEngine
         }
         private protected AndroidJavaObject(string className, bool record) { this.className = className; }
         public void Call(string methodName, params object[] args) => Host.AndroidCalls.Add(new Host.AndroidCall(className, methodName, args, false));
-        public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default; }
+        public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Answer<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) => Host.AndroidCalls.Add(new Host.AndroidCall(className, methodName, args, true));
-        public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return default; }
+        public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return Answer<T>(methodName); }
+        // The device's answer: the default value, unless a test set one in Host.AndroidAnswers.
+        static T Answer<T>(string methodName) => Host.AndroidAnswers.TryGetValue(methodName, out object v) ? (T)v : default;
         public T Get<T>(string fieldName) => default;
         public T GetStatic<T>(string fieldName) => default;
         public void Set<T>(string fieldName, T value) { }
