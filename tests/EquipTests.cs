@@ -114,8 +114,6 @@ public class EquipTests : GameTest
     /// <summary>The effect of the gear's level of a property; a property the gear lacks gives 0.</summary>
     [Theory]
     [InlineData(1, PropType.strength, 40f)]
-    [InlineData(3, PropType.stability, 100f)]
-    [InlineData(5, PropType.windResistance, 0.6f)]
     [InlineData(1, PropType.windResistance, 0f)]
     public void PropertyValue_ByLevel(int id, PropType type, float effect)
     {

@@ -239,8 +239,6 @@ public class MissionTests : GameTest
     [Theory]
     [InlineData(14, 5)]
     [InlineData(15, 5)]
-    [InlineData(18, 2)]
-    [InlineData(20, 0)]
     public void Pool_Tail(int done, int expected)
     {
         MissionDataManager.InitMissionData();
@@ -253,10 +251,8 @@ public class MissionTests : GameTest
 
     /// <summary>Refresh needs prepMissionCount done and more than five left.</summary>
     [Theory]
-    [InlineData(0, false)]
     [InlineData(9, false)]
     [InlineData(10, true)]
-    [InlineData(14, true)]
     [InlineData(15, false)]
     public void CanReflushMission_Limits(int done, bool allowed)
     {

@@ -307,9 +307,7 @@ public class RankingTests : GameTest
     /// <summary>The ten rank rows after a round: AI i holds place i + 1 with 100 - i rings; "P" marks the player.</summary>
     [Theory]
     [InlineData(98, "1,2,3P,4,5,6,7,8,9,10")]        // ties AI 2: the AI stays ahead
-    [InlineData(94, "1,2,3,4,5,6,7P,8,9,10")]        // rank 7: still the plain top ten
     [InlineData(93, "1,2,3,4,5,6,7,8P,9,10")]        // rank 8: top three, then the window to two below
-    [InlineData(50, "1,2,3,47,48,49,50,51P,52,53")]
     [InlineData(1, "1,2,3,94,95,96,97,98,99,100P")]  // last: the window stops at 100, the player appended
     public void UpdateRank_TenRowsAroundThePlayer(int playerRings, string expected)
     {

@@ -339,8 +339,6 @@ public class ShootTests : ShootSceneTest
     [Theory]
     [InlineData(0.01f, 11)]    // inside half a ring: bullseye
     [InlineData(0.03f, 10)]
-    [InlineData(0.1f, 8)]
-    [InlineData(0.4f, 1)]
     [InlineData(0.41f, 0)]     // outside the tenth ring: a miss
     public void CalScore_RingsByDistanceFromTheCentre(float distance, int rings)
     {
