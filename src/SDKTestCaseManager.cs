@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using SimpleJSON;
 
 /// <summary>
 /// Answers GameSDKManager's sign-in and leaderboard requests where there is no SDK
@@ -38,16 +39,13 @@ public static class SDKTestCaseManager
 	}
 
 	public static void TestLoadGGPLBSuccess() {
-		List<GooglePlayScoreInfo> board = BuildBoard();
-		string str = "{\"data\":[";
-		for (int i = 0; i < board.Count; i++) {
-			if (i > 0) {
-				str += ",";
-			}
-			str += LBEntryJson(board[i]);
+		JSONArray data = new JSONArray();
+		foreach (GooglePlayScoreInfo info in BuildBoard()) {
+			data.Add(LBEntry(info));
 		}
-		str += "]}";
-		GameSDKManager.s_instance.OnMessageLoadGGPLB(str);
+		JSONClass json = new JSONClass();
+		json["data"] = data;
+		GameSDKManager.s_instance.OnMessageLoadGGPLB(json.ToString());
 	}
 
 	/**-------------------------Facebook-------------------------**/
@@ -56,13 +54,18 @@ public static class SDKTestCaseManager
 	}
 
 	public static void TestFBGetSelfInfoSuccess() {
-		string str = "{\"id\":" + Quote(selfId) + ",\"name\":" + Quote(selfName) + "," + PictureJson() + "}";
-		GameSDKManager.s_instance.OnMessageFBGetSelfInfo(str);
+		JSONClass json = new JSONClass();
+		json["id"] = selfId;
+		json["name"] = selfName;
+		json["picture"] = Picture();
+		GameSDKManager.s_instance.OnMessageFBGetSelfInfo(json.ToString());
 	}
 
 	// The own score is read from the first item's "data".
 	public static void TestFBGetSelfScoreSuccess() {
-		GameSDKManager.s_instance.OnMessageFacebookGetScore("[" + FBScoresJson() + "]");
+		JSONArray json = new JSONArray();
+		json.Add(FBScores());
+		GameSDKManager.s_instance.OnMessageFacebookGetScore(json.ToString());
 	}
 
 	public static void TestFBUpSocreSuccess() {
@@ -70,14 +73,16 @@ public static class SDKTestCaseManager
 	}
 
 	public static void TestFBGetRankScoreSuccess() {
-		GameSDKManager.s_instance.OnMessageFacebookGetScore(FBScoresJson());
+		GameSDKManager.s_instance.OnMessageFacebookGetScore(FBScores().ToString());
 	}
 
 	// v is the friend's place in the list that TestFBGetRankScoreSuccess gave.
 	public static void TestFBGetRankUsrInfoSuccess(int v) {
 		FacebookUserInfo info = (FacebookUserInfo)GameSDKManager.s_instance.GetFacebookRankList()[v];
-		string str = "{\"id\":" + Quote(info.id) + "," + PictureJson() + "}";
-		GameSDKManager.s_instance.OnMessageFacebookGetUserInfo(str);
+		JSONClass json = new JSONClass();
+		json["id"] = info.id;
+		json["picture"] = Picture();
+		GameSDKManager.s_instance.OnMessageFacebookGetUserInfo(json.ToString());
 	}
 
 	/**-------------------------Data-------------------------**/
@@ -115,45 +120,53 @@ public static class SDKTestCaseManager
 	}
 
 	static string SelfLBJson() {
-		List<GooglePlayScoreInfo> board = BuildBoard();
-		for (int i = 0; i < board.Count; i++) {
-			if (board[i].id == selfId) {
-				return "{\"data\":" + LBEntryJson(board[i]) + "}";
+		foreach (GooglePlayScoreInfo info in BuildBoard()) {
+			if (info.id == selfId) {
+				JSONClass json = new JSONClass();
+				json["data"] = LBEntry(info);
+				return json.ToString();
 			}
 		}
 		return string.Empty;
 	}
 
 	// {"user":{"id","name"},"headUri","score","rank"}
-	static string LBEntryJson(GooglePlayScoreInfo info) {
-		return "{\"user\":{\"id\":" + Quote(info.id) + ",\"name\":" + Quote(info.name) + "}"
-			+ ",\"headUri\":" + Quote(info.headUri)
-			+ ",\"score\":" + info.score
-			+ ",\"rank\":" + info.rank + "}";
+	static JSONClass LBEntry(GooglePlayScoreInfo info) {
+		JSONClass entry = new JSONClass();
+		entry["user"] = User(info);
+		entry["headUri"] = info.headUri;
+		entry["score"] = new JSONData(info.score);
+		entry["rank"] = new JSONData(info.rank);
+		return entry;
 	}
 
 	// {"data":[{"user":{"id","name"},"score"}, ...]}
-	static string FBScoresJson() {
-		List<GooglePlayScoreInfo> board = BuildBoard();
-		string str = "{\"data\":[";
-		for (int i = 0; i < board.Count; i++) {
-			if (i > 0) {
-				str += ",";
-			}
-			str += "{\"user\":{\"id\":" + Quote(board[i].id) + ",\"name\":" + Quote(board[i].name) + "}"
-				+ ",\"score\":" + board[i].score + "}";
+	static JSONClass FBScores() {
+		JSONArray data = new JSONArray();
+		foreach (GooglePlayScoreInfo info in BuildBoard()) {
+			JSONClass score = new JSONClass();
+			score["user"] = User(info);
+			score["score"] = new JSONData(info.score);
+			data.Add(score);
 		}
-		str += "]}";
-		return str;
+		JSONClass json = new JSONClass();
+		json["data"] = data;
+		return json;
 	}
 
-	// "picture":{"data":{"url"}}
-	static string PictureJson() {
-		return "\"picture\":{\"data\":{\"url\":" + Quote(string.Empty) + "}}";
+	static JSONClass User(GooglePlayScoreInfo info) {
+		JSONClass user = new JSONClass();
+		user["id"] = info.id;
+		user["name"] = info.name;
+		return user;
 	}
 
-	// The ids and names here hold no quote or backslash, so they need no escaping.
-	static string Quote(string str) {
-		return "\"" + str + "\"";
+	// {"data":{"url"}}, empty: there is no picture without the SDK.
+	static JSONClass Picture() {
+		JSONClass url = new JSONClass();
+		url["url"] = string.Empty;
+		JSONClass picture = new JSONClass();
+		picture["data"] = url;
+		return picture;
 	}
 }

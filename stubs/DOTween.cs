@@ -408,34 +408,28 @@ namespace DG.Tweening
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.position.y, k =>
-            {
-                Vector3 p = target.position;
-                p.y = Snap(from + (endValue - from) * k, snapping);
-                target.position = p;
-            });
+            return DOMoveAxis(target, false, 1, endValue, duration, snapping);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            float from = 0f;
-            return new Tweener(target, duration, () => from = target.localPosition.x, k =>
-            {
-                Vector3 p = target.localPosition;
-                p.x = Snap(from + (endValue - from) * k, snapping);
-                target.localPosition = p;
-            });
+            return DOMoveAxis(target, true, 0, endValue, duration, snapping);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
+            return DOMoveAxis(target, true, 1, endValue, duration, snapping);
+        }
+
+        /// <summary>Moves one axis of the world (or local) position.</summary>
+        static Tweener DOMoveAxis(Transform target, bool local, int axis, float endValue, float duration, bool snapping)
+        {
             float from = 0f;
-            return new Tweener(target, duration, () => from = target.localPosition.y, k =>
+            return new Tweener(target, duration, () => from = (local ? target.localPosition : target.position)[axis], k =>
             {
-                Vector3 p = target.localPosition;
-                p.y = Snap(from + (endValue - from) * k, snapping);
-                target.localPosition = p;
+                Vector3 p = local ? target.localPosition : target.position;
+                p[axis] = Snap(from + (endValue - from) * k, snapping);
+                if (local) target.localPosition = p; else target.position = p;
             });
         }
 
