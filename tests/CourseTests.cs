@@ -33,7 +33,7 @@ public class CourseTests : GameTest
 
     void Play(int level)
     {
-        LoadGame();
+        StartGame();
         GameDataManager.gameMode = GameMode.train;
         GameDataManager.curTrainLevel = level;
         Go("TrainLevel", BuildCourseScene);

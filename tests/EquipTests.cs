@@ -41,7 +41,7 @@ public class EquipTests : GameTest
     [Fact]
     public void J11_EquipmentShop()
     {
-        LoadGame();
+        StartGame();
         Go("EquipShop", BuildShopScene);
         Host.Frame();
 
@@ -92,7 +92,7 @@ public class EquipTests : GameTest
         Assert.Equal(50f, EquipDataManager.GetEquipPropData(bow, PropType.strength));
         Assert.Equal(60f, EquipDataManager.GetEquipPropData(bow, PropType.stability));
         Restart();
-        LoadGame();
+        StartGame();
         Assert.Equal(2, EquipDataManager.GetCurEquipId(EquipType.bow));
         Assert.True(EquipDataManager.IsOwnedEquip(2));
         Assert.Equal(200, GameDataManager.gold);

@@ -50,6 +50,27 @@ public abstract class GameTest : IDisposable
             entry.Key.SetValue(null, Clone(entry.Value));
     }
 
+    /// <summary>An object named name under parent (or at the root).</summary>
+    internal static GameObject Obj(string name, Transform parent = null)
+    {
+        GameObject g = new GameObject(name);
+        if (parent != null) g.transform.SetParent(parent, false);
+        return g;
+    }
+
+    /// <summary>An object named name with component T, under parent (or at the root).</summary>
+    internal static T Ui<T>(string name, Transform parent = null) where T : Component => Obj(name, parent).AddComponent<T>();
+
+    /// <summary>The first start as Unity does it: scene "Loading" runs until it opens "MainMenu", built
+    /// by buildMenu (an empty scene without one).</summary>
+    protected static void StartGame(Action buildMenu = null)
+    {
+        Host.RegisterScene("Loading", () => LoadingTests.BuildLoadingScene());
+        if (buildMenu != null) Host.RegisterScene("MainMenu", buildMenu);
+        Host.LoadScene("Loading");
+        Assert.True(Host.RunUntil(() => Host.CurrentScene == "MainMenu", 200, 0.1f));
+    }
+
     public virtual void Dispose()
     {
         Assert.Empty(Host.Exceptions);

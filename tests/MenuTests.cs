@@ -6,13 +6,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-    /// <summary>A UI object with component T, under parent (or at the root).</summary>
-    internal static T Ui<T>(string name, Transform parent = null) where T : Component
-    {
-        GameObject g = new GameObject(name);
-        if (parent != null) g.transform.SetParent(parent, false);
-        return g.AddComponent<T>();
-    }
 
     /// <summary>A settings switch: a Button with the imgMask and imgClose that SetBtnMask moves and shows.</summary>
     static Button Switch(string name)
@@ -46,10 +39,7 @@ public class MenuTests : GameTest
     internal static MenuUiManager StartToMenu()
     {
         MenuUiManager menu = null;
-        Host.RegisterScene("Loading", () => LoadingTests.BuildLoadingScene());
-        Host.RegisterScene("MainMenu", () => menu = BuildMenuScene());
-        Host.LoadScene("Loading");
-        Assert.True(Host.RunUntil(() => Host.CurrentScene == "MainMenu", 200, 0.1f));
+        StartGame(() => menu = BuildMenuScene());
         Host.Frame();
         return menu;
     }

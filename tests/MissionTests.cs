@@ -5,18 +5,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static GameTest;
 
 /// <summary>Scene building shared by MissionTests, EquipTests and CourseTests.</summary>
 static class MenuSceneKit
 {
-    /// <summary>The first start: scene "Loading" runs until it opens "MainMenu" (all Conf data read).</summary>
-    internal static void LoadGame()
-    {
-        Host.RegisterScene("Loading", () => LoadingTests.BuildLoadingScene());
-        Host.LoadScene("Loading");
-        Assert.True(Host.RunUntil(() => Host.CurrentScene == "MainMenu", 300, 0.1f));
-    }
-
     /// <summary>Goes to a scene as SceneManager.LoadScene does; its Start runs in the next frame.</summary>
     internal static void Go(string scene, Action build)
     {
@@ -25,12 +18,6 @@ static class MenuSceneKit
         Host.Frame();
     }
 
-    internal static GameObject Obj(string name, Transform parent = null)
-    {
-        var g = new GameObject(name); g.transform.SetParent(parent, false); return g;
-    }
-
-    internal static T Ui<T>(string name, Transform parent = null) where T : Component => Obj(name, parent).AddComponent<T>();
 
     /// <summary>A top bar as the menus have it: gold and ticket buttons, coin panel "palCoins" and its mask.</summary>
     internal static TopUiManager TopBar()
@@ -55,24 +42,24 @@ public class MissionTests : GameTest
     /// <summary>Scene "MissionSelect": the MissionUIManager on "MissionUiController" with its panels and the item prefab.</summary>
     void BuildMissionScene()
     {
-        ui = MenuSceneKit.Ui<MissionUIManager>("MissionUiController");
+        ui = Ui<MissionUIManager>("MissionUiController");
         Transform r = ui.transform;
-        ui.contentMissions = MenuSceneKit.Ui<GridLayoutGroup>("contentMissions", r).gameObject;
-        ui.txtAllMissionFinished = MenuSceneKit.Obj("txtAllMissionFinished", r);
-        ui.cvsMission = MenuSceneKit.Ui<Canvas>("cvsMission");
-        ui.txtGold = MenuSceneKit.Ui<Text>("txtGold", r); ui.txtTicket = MenuSceneKit.Ui<Text>("txtTicket", r);
-        ui.palPayForSkip = MenuSceneKit.Ui<Image>("palPayForSkip", r); MenuSceneKit.Ui<Button>("btnOk", ui.palPayForSkip.transform);
+        ui.contentMissions = Ui<GridLayoutGroup>("contentMissions", r).gameObject;
+        ui.txtAllMissionFinished = Obj("txtAllMissionFinished", r);
+        ui.cvsMission = Ui<Canvas>("cvsMission");
+        ui.txtGold = Ui<Text>("txtGold", r); ui.txtTicket = Ui<Text>("txtTicket", r);
+        ui.palPayForSkip = Ui<Image>("palPayForSkip", r); Ui<Button>("btnOk", ui.palPayForSkip.transform);
         ui.palPayForSkip.gameObject.SetActive(false);
-        ui.palMask = MenuSceneKit.Ui<Image>("palMask", r); ui.palMaskMission = MenuSceneKit.Ui<Image>("palMaskMission", r);
-        ui.palAdv = MenuSceneKit.Ui<Image>("palAdv", r);
-        ui.txtComplete = MenuSceneKit.Ui<Text>("txtComplete", r);
-        MenuSceneKit.Ui<Image>("btmTicket", MenuSceneKit.Obj("txtFinishAward", r).transform);
+        ui.palMask = Ui<Image>("palMask", r); ui.palMaskMission = Ui<Image>("palMaskMission", r);
+        ui.palAdv = Ui<Image>("palAdv", r);
+        ui.txtComplete = Ui<Text>("txtComplete", r);
+        Ui<Image>("btmTicket", Obj("txtFinishAward", r).transform);
         ui.topUiManager = top = MenuSceneKit.TopBar();
 
         GameObject item = Host.NewPrefab("missionItem");
-        foreach (string t in new[] { "txtTarget", "txtGold", "txtMissionIdx" }) MenuSceneKit.Ui<Text>(t, item.transform);
-        foreach (string b in new[] { "btnFinish", "btnStart", "btnSkip" }) MenuSceneKit.Ui<Button>(b, item.transform);
-        MenuSceneKit.Ui<Image>("btmTicket", item.transform);
+        foreach (string t in new[] { "txtTarget", "txtGold", "txtMissionIdx" }) Ui<Text>(t, item.transform);
+        foreach (string b in new[] { "btnFinish", "btnStart", "btnSkip" }) Ui<Button>(b, item.transform);
+        Ui<Image>("btmTicket", item.transform);
         item.AddComponent<Image>(); item.AddComponent<MissionItemManager>();
         ui.missionItem = item;
         ui.imgAwardModel = Host.NewPrefab("imgAward"); ui.imgAwardModel.AddComponent<Image>();
@@ -96,7 +83,7 @@ public class MissionTests : GameTest
     public void J8_Missions()
     {
         PlayerPrefsX.SetIntList("MissionPool", new List<int> { 0, 1, 2, 3, 9 });   // the pool an earlier session kept
-        MenuSceneKit.LoadGame();
+        StartGame();
         MissionDataManager.FinishOneMission(9);                                    // passed in the game (J6)
         MenuSceneKit.Go("MissionSelect", BuildMissionScene);
         Host.Frames(2, 1f / 30);
@@ -163,7 +150,7 @@ public class MissionTests : GameTest
     [Fact]
     public void Refresh_ByVideo_WhenNothingWaits()
     {
-        MenuSceneKit.LoadGame();
+        StartGame();
         for (int id = 0; id < 12; id++) MissionDataManager.FinishOneMission(id);
         MissionDataManager.GenerateBitchMission();
         MenuSceneKit.Go("MissionSelect", BuildMissionScene);

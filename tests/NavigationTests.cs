@@ -9,9 +9,9 @@ public class NavigationTests : GameTest
     static GameObject BuildLevelButtonPrefab()
     {
         GameObject model = Host.NewPrefab("btnTrainLev");
-        MenuTests.Ui<Text>("txtLevel", model.transform);
-        MenuTests.Ui<Image>("imgLock", model.transform);
-        MenuTests.Ui<Image>("imgResult", model.transform).gameObject.SetActive(false);
+        Ui<Text>("txtLevel", model.transform);
+        Ui<Image>("imgLock", model.transform);
+        Ui<Image>("imgResult", model.transform).gameObject.SetActive(false);
         model.AddComponent<Image>();
         model.AddComponent<Button>();
         model.AddComponent<TrainBtn>();
@@ -22,8 +22,8 @@ public class NavigationTests : GameTest
     static TrainLeveBtnManager BuildTrainLevelSelectScene()
     {
         TranlevUiManager ui = new GameObject("TranlevUiManager").AddComponent<TranlevUiManager>();
-        ui.palMask = MenuTests.Ui<Image>("palMask");
-        TrainLeveBtnManager grid = MenuTests.Ui<GridLayoutGroup>("grid").gameObject.AddComponent<TrainLeveBtnManager>();
+        ui.palMask = Ui<Image>("palMask");
+        TrainLeveBtnManager grid = Ui<GridLayoutGroup>("grid").gameObject.AddComponent<TrainLeveBtnManager>();
         grid.buttonModel = BuildLevelButtonPrefab();
         return grid;
     }

@@ -9,12 +9,6 @@ public class RankingTests : GameTest
 {
     const string NoPicture = "error :Empty URL";   // without the SDK every face URL is empty: the download fails
 
-    static T Make<T>(string name, GameObject parent = null) where T : Component
-    {
-        GameObject g = new GameObject(name);
-        if (parent != null) g.transform.SetParent(parent.transform, false);
-        return g.AddComponent<T>();
-    }
 
     static string Txt(Component parent, string child) => parent.transform.Find(child).GetComponent<Text>().text;
 
@@ -24,50 +18,41 @@ public class RankingTests : GameTest
 
     static int NoPictureCount() => Host.LogMessages.Count(l => l == NoPicture);
 
-    /// <summary>The game as it starts: scene "Loading" run to the main menu.</summary>
-    static void StartGame(bool android = false)
-    {
-        if (android) Host.Platform = RuntimePlatform.Android;
-        Host.RegisterScene("Loading", () => LoadingTests.BuildLoadingScene());
-        Host.LoadScene("Loading");
-        Assert.True(Host.RunUntil(() => Host.CurrentScene == "MainMenu", 300, 0.1f));
-    }
-
     /// <summary>Scene "ChallegeRank": the top bar, then "UIControl" with the ranking screen and the SDK listener.</summary>
     static ChallengeRankingManager BuildRankScene()
     {
-        TopUiManager top = Make<TopUiManager>("TopUi");
-        top.btnGold = Make<Button>("btnGold", top.gameObject); Make<Text>("txtGold", top.btnGold.gameObject);
-        top.btnTicket = Make<Button>("btnTicket", top.gameObject); Make<Text>("txtTicket", top.btnTicket.gameObject);
-        top.txtName = Make<Text>("txtName", top.gameObject);
-        top.imgHead = Make<Image>("imgHead", top.gameObject);
+        TopUiManager top = Ui<TopUiManager>("TopUi");
+        top.btnGold = Ui<Button>("btnGold", top.transform); Ui<Text>("txtGold", top.btnGold.transform);
+        top.btnTicket = Ui<Button>("btnTicket", top.transform); Ui<Text>("txtTicket", top.btnTicket.transform);
+        top.txtName = Ui<Text>("txtName", top.transform);
+        top.imgHead = Ui<Image>("imgHead", top.transform);
 
-        ChallengeRankingManager m = Make<ChallengeRankingManager>("UIControl");
+        ChallengeRankingManager m = Ui<ChallengeRankingManager>("UIControl");
         m.gameObject.AddComponent<SDKListenner>();
         m.topUiManager = top;
-        m.cvsGame = Make<Canvas>("cvsGame");
+        m.cvsGame = Ui<Canvas>("cvsGame");
         m.content = new GameObject("content");
         m.RankingItemModel = Host.NewPrefab("RankingItem");
-        foreach (string t in new[] { "txtRank", "txtName", "txtResult" }) Make<Text>(t, m.RankingItemModel);
-        Make<Image>("imgHead", m.RankingItemModel);
-        m.palMedalsPodium = Make<Image>("palMedalsPodium");
+        foreach (string t in new[] { "txtRank", "txtName", "txtResult" }) Ui<Text>(t, m.RankingItemModel.transform);
+        Ui<Image>("imgHead", m.RankingItemModel.transform);
+        m.palMedalsPodium = Ui<Image>("palMedalsPodium");
         for (int i = 1; i <= 3; i++)
         {
-            Make<Text>("txtName" + i, m.palMedalsPodium.gameObject);
-            Make<Image>("imgHead" + i, m.palMedalsPodium.gameObject);
-            Make<Text>("txtResult" + i, m.palMedalsPodium.gameObject);
+            Ui<Text>("txtName" + i, m.palMedalsPodium.transform);
+            Ui<Image>("imgHead" + i, m.palMedalsPodium.transform);
+            Ui<Text>("txtResult" + i, m.palMedalsPodium.transform);
         }
-        m.palTopRank = Make<Image>("palTopRank");
-        m.palRank = Make<Image>("palRank");
-        Make<Text>("txtAwardGold", m.palRank.gameObject); Make<Text>("txtRiseData", m.palRank.gameObject);
+        m.palTopRank = Ui<Image>("palTopRank");
+        m.palRank = Ui<Image>("palRank");
+        Ui<Text>("txtAwardGold", m.palRank.transform); Ui<Text>("txtRiseData", m.palRank.transform);
         m.palRank.gameObject.SetActive(false);
-        m.txtMyRank = Make<Text>("txtMyRank");
-        m.palWaitingForRank = Make<Image>("palWaitingForRank");
-        Make<Image>("imgLoding", Make<Image>("imgLoadingBtm", m.palWaitingForRank.gameObject).gameObject);
-        Make<Text>("txtPrompt", m.palWaitingForRank.gameObject);
-        m.palMask = Make<Image>("palMask");
-        m.btnPlay = Make<Button>("btnPlay");
-        m.txtNoRank = Make<Text>("txtNoRank");
+        m.txtMyRank = Ui<Text>("txtMyRank");
+        m.palWaitingForRank = Ui<Image>("palWaitingForRank");
+        Ui<Image>("imgLoding", Ui<Image>("imgLoadingBtm", m.palWaitingForRank.transform).transform);
+        Ui<Text>("txtPrompt", m.palWaitingForRank.transform);
+        m.palMask = Ui<Image>("palMask");
+        m.btnPlay = Ui<Button>("btnPlay");
+        m.txtNoRank = Ui<Text>("txtNoRank");
         m.palGotoMission = new GameObject("palGotoMission");
         GameObject floating = Host.NewPrefab("txtCastTicket");
         floating.AddComponent<Text>();
@@ -159,14 +144,14 @@ public class RankingTests : GameTest
         layer.content = new GameObject("content");
         layer.content.transform.SetParent(layerObj.transform, false);
         layer.itemPrefab = Host.NewPrefab("FacebookRankItem");
-        foreach (string t in new[] { "txtRank", "txtName", "txtResult" }) Make<Text>(t, layer.itemPrefab);
-        Make<Image>("imgHead", layer.itemPrefab);
+        foreach (string t in new[] { "txtRank", "txtName", "txtResult" }) Ui<Text>(t, layer.itemPrefab.transform);
+        Ui<Image>("imgHead", layer.itemPrefab.transform);
         layer.itemPrefab.AddComponent<FacebookRankItem>();
         GameObject fbObj = new GameObject("palFacebook");
         fbObj.SetActive(false);
         FacebookDialog fb = fbObj.AddComponent<FacebookDialog>();
         fb.facebookRankingLayer = layerObj;
-        GoogleDialog google = Make<GoogleDialog>("palGoogle");
+        GoogleDialog google = Ui<GoogleDialog>("palGoogle");
 
         fbObj.SetActive(true);
         fb.LikeBtnCallback(); fb.ShareBtnCallback();
@@ -252,7 +237,8 @@ public class RankingTests : GameTest
     [InlineData("friends' scores empty")]
     public void SdkStepFlows_FailureKeepsPlayOff(string failure)
     {
-        StartGame(android: true);
+        Host.Platform = RuntimePlatform.Android;
+        StartGame();
         ChallengeRankingManager m = OpenRanking();
         GameSDKManager sdk = GameSDKManager.s_instance;
         Assert.Contains(Host.AndroidCalls, c => c.Method == "onPlayEvent" && (int)c.Args[0] == 10);   // the sign-in request
@@ -319,7 +305,7 @@ public class RankingTests : GameTest
             ai.aiChallengeData.totalRings = 100 - i;
         }
         RingsManager.totalScore = playerRings;
-        ChallengeDataManager.UpdateRank(playerRings, Make<AIManager>("AiController"));
+        ChallengeDataManager.UpdateRank(playerRings, Ui<AIManager>("AiController"));
 
         int player = AIChallegeDataManager.playerCount, rank = ChallengeDataManager.rank;
         Assert.Equal(expected, string.Join(",", ChallengeDataManager.curRankList.Select(r => r.rank + (r.id == player ? "P" : ""))));

@@ -24,13 +24,6 @@ public abstract class ShootSceneTest : GameTest
     protected Transform Bridle => shooter.bridle.transform;
     protected string Text(GameObject root, string path) => root.transform.Find(path).GetComponent<Text>().text;
 
-    static T Add<T>(Transform parent, string name) where T : Component
-    {
-        var g = new GameObject(name);
-        if (parent != null) g.transform.SetParent(parent, false);
-        return typeof(T) == typeof(Transform) ? (T)(object)g.transform : g.AddComponent<T>();
-    }
-    static GameObject Node(Transform parent, string name) => Add<Transform>(parent, name).gameObject;
     static AnimationCurve Curve(params float[] tv)
     {
         var c = new AnimationCurve();
@@ -39,8 +32,8 @@ public abstract class ShootSceneTest : GameTest
     }
     static T Panel<T>(Transform parent, string name, params string[] texts) where T : Component
     {
-        T panel = Add<T>(parent, name);
-        foreach (string t in texts) Add<Text>(panel.transform, t);
+        T panel = Ui<T>(name, parent);
+        foreach (string t in texts) Ui<Text>(t, panel.transform);
         return panel;
     }
 
@@ -51,10 +44,10 @@ public abstract class ShootSceneTest : GameTest
             "txtBestRingsData", "txtRankData", "txtBestRankData");
         for (int i = 1; i <= 3; i++)
         {
-            Add<Text>(board.transform, "txtTarget" + i); Add<Text>(board.transform, "txtTargetData" + i);
-            Add<Toggle>(board.transform, "tgTarget" + i); Add<Image>(board.transform, "imgStar" + i);
+            Ui<Text>("txtTarget" + i, board.transform); Ui<Text>("txtTargetData" + i, board.transform);
+            Ui<Toggle>("tgTarget" + i, board.transform); Ui<Image>("imgStar" + i, board.transform);
         }
-        Add<Image>(board.transform, "imgResult"); Add<Image>(board.transform, "imgNewRecord");
+        Ui<Image>("imgResult", board.transform); Ui<Image>("imgNewRecord", board.transform);
         Panel<Image>(board.transform, "palRank", "txtRiseData").gameObject.SetActive(false);
         return board;
     }
@@ -62,13 +55,13 @@ public abstract class ShootSceneTest : GameTest
     static void RegisterPrefabs()
     {
         GameObject bow = Host.NewPrefab("Bow1");
-        Node(bow.transform, "sight").transform.localPosition = new Vector3(0, 0, 0.5f);
-        Node(bow.transform, "bowstring");
+        Obj("sight", bow.transform).transform.localPosition = new Vector3(0, 0, 0.5f);
+        Obj("bowstring", bow.transform);
         Host.RegisterAsset("prefeb/game/Bow1", bow);
 
         GameObject arrow = Host.NewPrefab("Arrow1");
         arrow.tag = "Arrow";
-        Node(arrow.transform, "erraweffect");
+        Obj("erraweffect", arrow.transform);
         arrow.AddComponent<Rigidbody>().useGravity = false;
         arrow.AddComponent<CapsuleCollider>().height = 0.8f;
         arrow.AddComponent<ArrowObj>();
@@ -78,7 +71,7 @@ public abstract class ShootSceneTest : GameTest
         {
             GameObject frame = Host.NewPrefab(name);
             frame.transform.position = new Vector3(0, 1.5f, 0);
-            GameObject bridle = Node(frame.transform, "bridle");
+            GameObject bridle = Obj("bridle", frame.transform);
             TargetMovement move = frame.AddComponent<TargetMovement>();
             move.target = frame;
             move.curveMove = Curve(0, 0, 1, 1, 3, -1, 4, 0);
@@ -95,60 +88,60 @@ public abstract class ShootSceneTest : GameTest
     /// <summary>The shooting scene's objects under the names the code finds them by.</summary>
     void BuildShootScene()
     {
-        GameObject gameInfo = Node(null, "GameInfo");
-        gameUiShow = Node(gameInfo.transform, "GameUiShow");
+        GameObject gameInfo = Obj("GameInfo");
+        gameUiShow = Obj("GameUiShow", gameInfo.transform);
         AimTimeManager aim = gameUiShow.AddComponent<AimTimeManager>();
-        aim.txtAimTime = Add<Text>(gameUiShow.transform, "txtAimTime"); aim.slider = Add<Slider>(gameUiShow.transform, "slider");
+        aim.txtAimTime = Ui<Text>("txtAimTime", gameUiShow.transform); aim.slider = Ui<Slider>("slider", gameUiShow.transform);
         ArrowCountManager count = gameUiShow.AddComponent<ArrowCountManager>();
-        count.text = Add<Text>(gameUiShow.transform, "txtArrowCount"); count.txtRoundArrowCount = Add<Text>(gameUiShow.transform, "txtRound");
-        gameUiShow.AddComponent<RingsManager>().text = Add<Text>(gameUiShow.transform, "txtRings");
+        count.text = Ui<Text>("txtArrowCount", gameUiShow.transform); count.txtRoundArrowCount = Ui<Text>("txtRound", gameUiShow.transform);
+        gameUiShow.AddComponent<RingsManager>().text = Ui<Text>("txtRings", gameUiShow.transform);
 
-        GameObject player = Node(null, "ShootPlayer");
+        GameObject player = Obj("ShootPlayer");
         player.transform.position = new Vector3(0, 1.5f, 0);
-        GameObject aimCamera = Node(player.transform, "AimCamera");
-        Camera shootCamera = Add<Camera>(aimCamera.transform, "ShootCamera");
+        GameObject aimCamera = Obj("AimCamera", player.transform);
+        Camera shootCamera = Ui<Camera>("ShootCamera", aimCamera.transform);
         shootCamera.gameObject.AddComponent<CameraMotionBlur>(); shootCamera.gameObject.AddComponent<TiltShift>();
-        GameObject arm = Node(player.transform, "RightArm");
-        GameObject cameraController = Node(null, "CameraController");
+        GameObject arm = Obj("RightArm", player.transform);
+        GameObject cameraController = Obj("CameraController");
         shooter = player.AddComponent<ShootManager>();
         shooter.gameInfo = gameInfo; shooter.cameraController = cameraController;
-        shooter.rightArm = arm; shooter.rightElbow = Node(arm.transform, "RightElbow");
+        shooter.rightArm = arm; shooter.rightElbow = Obj("RightElbow", arm.transform);
         shooter.curve = Curve(0, 0.25f, 1, 1);           // slow motion easing back to normal speed
         player.AddComponent<shooterMovement>().curve = Curve(0, 0.3f, 1, 0.1f);
 
         cam = cameraController.AddComponent<CameraManager>();
-        cam.mapCamera = Add<Camera>(null, "MapCamera"); cam.shootCamera = shootCamera;
+        cam.mapCamera = Ui<Camera>("MapCamera"); cam.shootCamera = shootCamera;
         cam.shootPlayer = player; cam.gameInfo = gameInfo; cam.curveBack = Curve(0, 0, 1, 1);
         cam.timeWhenshowResult = 2; cam.offset = new Vector3(0.3f, 0.2f, -1.5f);
 
-        GameSenceInitor init = Node(null, "SenceInit").AddComponent<GameSenceInitor>();
+        GameSenceInitor init = Obj("SenceInit").AddComponent<GameSenceInitor>();
         init.shootPlayer = player; init.gameInfo = gameInfo;
-        env = Node(null, "EnvmController").AddComponent<EnvironmentManager>();
-        env.txtWindForce = Add<Text>(null, "txtWindForce"); env.imgWindForce = Add<Image>(null, "imgWindForce");
-        Node(null, "AiController").AddComponent<AIManager>();
-        wall = Node(null, "wall");
+        env = Obj("EnvmController").AddComponent<EnvironmentManager>();
+        env.txtWindForce = Ui<Text>("txtWindForce"); env.imgWindForce = Ui<Image>("imgWindForce");
+        Obj("AiController").AddComponent<AIManager>();
+        wall = Obj("wall");
         wall.AddComponent<OtherColliderManager>();
 
-        Transform cvsGame = Node(null, "cvsGame").transform;
-        palCurRank = Node(cvsGame, "palCurRank");
+        Transform cvsGame = Obj("cvsGame").transform;
+        palCurRank = Obj("palCurRank", cvsGame);
         for (int i = 1; i <= 10; i++)
         {
             Transform row = Panel<Image>(palCurRank.transform, "palPlayerResult" + i, "txtRank", "txtName").transform;
-            foreach (string image in new[] { "imgRankBtm", "imgHead", "imgPlayerFlag", "imgRise" }) Add<Image>(row, image);
+            foreach (string image in new[] { "imgRankBtm", "imgHead", "imgPlayerFlag", "imgRise" }) Ui<Image>(image, row);
             Panel<Image>(row, "btmArrowRslt", "txtArrowRslt");
         }
 
-        GameObject uiObject = Node(null, "GameUiController");
+        GameObject uiObject = Obj("GameUiController");
         ui = uiObject.AddComponent<GameUiManger>();
-        Transform cvsPause = Node(null, "cvsPause").transform, cvsTarget = Node(null, "cvsTarget").transform;
+        Transform cvsPause = Obj("cvsPause").transform, cvsTarget = Obj("cvsTarget").transform;
         ui.cvsPause = cvsPause.gameObject; ui.cvsTarget = cvsTarget.gameObject; ui.shootPlayer = player; ui.gameUiShow = gameUiShow;
-        Add<Image>(cvsPause, "palPause");
+        Ui<Image>("palPause", cvsPause);
         palFinish = Panel<Image>(cvsPause, "palFinish", "txtResult").gameObject;
         palFinish.transform.localPosition = new Vector3(0, 900, 0);
-        foreach (string button in new[] { "btnShop", "btnSkip", "btnRestart", "btnGotoLogo" }) Add<Button>(palFinish.transform, button);
+        foreach (string button in new[] { "btnShop", "btnSkip", "btnRestart", "btnGotoLogo" }) Ui<Button>(button, palFinish.transform);
         palWaiting = Panel<Image>(cvsPause, "palWaitingForAi", "txtPrompt").gameObject;
-        Add<Button>(palWaiting.transform, "btnFinishGame");
-        Add<Image>(Add<Image>(palWaiting.transform, "imgLoadingBtm").transform, "imgLoding");
+        Ui<Button>("btnFinishGame", palWaiting.transform);
+        Ui<Image>("imgLoding", Ui<Image>("imgLoadingBtm", palWaiting.transform).transform);
         palNextRound = Panel<Image>(cvsPause, "palNextRound", "txtPrompt", "txtResult").gameObject;
         palNextRound.SetActive(false);
         Panel<Image>(cvsTarget, "palGameTarget", "txtHistoryData", "txtHistoryRoundData");
@@ -156,14 +149,14 @@ public abstract class ShootSceneTest : GameTest
         ui.palTargetInFinish = palTargetInFinish = TargetBoard(cvsPause, "palTargetInFinish");
         ui.palTargetInPause = TargetBoard(cvsPause, "palTargetInPause");
         ui.palTargetInTarget = TargetBoard(cvsTarget, "palTargetInTarget");
-        ui.txtPoints = Add<Text>(cvsGame, "txtPoints"); ui.btnPauseGame = Add<Button>(cvsGame, "btnPauseGame");
-        ui.panelMask = Add<Image>(cvsPause, "panelMask"); ui.btnContinue = Add<Button>(palFinish.transform, "btnContinue");
-        ui.txtResult = Add<Text>(cvsPause, "txtResult"); ui.txtLevel = Add<Text>(cvsTarget, "txtLevel");
+        ui.txtPoints = Ui<Text>("txtPoints", cvsGame); ui.btnPauseGame = Ui<Button>("btnPauseGame", cvsGame);
+        ui.panelMask = Ui<Image>("panelMask", cvsPause); ui.btnContinue = Ui<Button>("btnContinue", palFinish.transform);
+        ui.txtResult = Ui<Text>("txtResult", cvsPause); ui.txtLevel = Ui<Text>("txtLevel", cvsTarget);
         ui.palOutRange = Panel<Image>(cvsGame, "palOutRange", "txtOuRange").gameObject;
-        ui.txtGold = Add<Text>(palFinish.transform, "txtGold").gameObject;
-        ui.palPayForMoreArrow = Node(cvsPause, "palPayForMoreArrow"); ui.palMaskGame = Node(cvsPause, "palMaskGame");
-        ui.palPayForSkip = Add<Image>(cvsPause, "palPayForSkip"); Add<Button>(ui.palPayForSkip.transform, "btnOk");
-        ui.PalSkipMask = Add<Image>(cvsPause, "PalSkipMask"); ui.txtDistance = Add<Text>(cvsTarget, "txtDistance");
+        ui.txtGold = Ui<Text>("txtGold", palFinish.transform).gameObject;
+        ui.palPayForMoreArrow = Obj("palPayForMoreArrow", cvsPause); ui.palMaskGame = Obj("palMaskGame", cvsPause);
+        ui.palPayForSkip = Ui<Image>("palPayForSkip", cvsPause); Ui<Button>("btnOk", ui.palPayForSkip.transform);
+        ui.PalSkipMask = Ui<Image>("PalSkipMask", cvsPause); ui.txtDistance = Ui<Text>("txtDistance", cvsTarget);
     }
 
     /// <summary>Starts the game through Loading to the main menu, readies the mode as its menu does
@@ -171,10 +164,8 @@ public abstract class ShootSceneTest : GameTest
     protected void StartLevel(GameMode mode, Action setup)
     {
         RegisterPrefabs();
-        Host.RegisterScene("Loading", () => LoadingTests.BuildLoadingScene());
         foreach (string scene in new[] { "TrainLevel", "MissionMap", "Challenge" }) Host.RegisterScene(scene, BuildShootScene);
-        Host.LoadScene("Loading");
-        Assert.True(Host.RunUntil(() => Host.CurrentScene == "MainMenu", 300, 0.1f));
+        StartGame();
         GameDataManager.gameMode = mode;
         setup();
         SceneOperator.GotoScene("Loading");

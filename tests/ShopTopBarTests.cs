@@ -11,12 +11,6 @@ using Xunit;
 
 public class ShopTopBarTests : GameTest
 {
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject g = new GameObject(name);
-        g.transform.SetParent(parent.transform, false);
-        return g;
-    }
 
     /// <summary>The top bar with its gold and ticket buttons, name and head picture, the coin panel
     /// "palCoins" waiting above the screen and its mask.</summary>
@@ -25,12 +19,12 @@ public class ShopTopBarTests : GameTest
         GameObject bar = new GameObject("palTopUi");
         bar.AddComponent<Image>();
         TopUiManager top = bar.AddComponent<TopUiManager>();
-        top.btnGold = Child(bar, "btnGold").AddComponent<Button>();
-        top.txtGold = Child(top.btnGold.gameObject, "txtGold").AddComponent<Text>();
-        top.btnTicket = Child(bar, "btnTicket").AddComponent<Button>();
-        Child(top.btnTicket.gameObject, "txtTicket").AddComponent<Text>();
-        top.txtName = Child(bar, "txtName").AddComponent<Text>();
-        top.imgHead = Child(bar, "imgHead").AddComponent<Image>();
+        top.btnGold = Obj("btnGold", bar.transform).AddComponent<Button>();
+        top.txtGold = Obj("txtGold", top.btnGold.transform).AddComponent<Text>();
+        top.btnTicket = Obj("btnTicket", bar.transform).AddComponent<Button>();
+        Obj("txtTicket", top.btnTicket.transform).AddComponent<Text>();
+        top.txtName = Obj("txtName", bar.transform).AddComponent<Text>();
+        top.imgHead = Obj("imgHead", bar.transform).AddComponent<Image>();
         top.palCoinShop = new GameObject("palCoins");
         top.palCoinShop.AddComponent<Image>().transform.localPosition = new Vector3(0, 800, 0);
         top.palMask = new GameObject("palMask");
@@ -44,11 +38,11 @@ public class ShopTopBarTests : GameTest
     {
         TopUiManager top = BuildTopBar();
         GameObject item = Host.NewPrefab("coinsItem");
-        Child(item, "txtTicket").AddComponent<Text>();
-        Child(item, "txtDesc").AddComponent<Text>();
-        Child(Child(item, "btnBuy"), "txtBuy").AddComponent<Text>();
-        Child(item, "imgTicket").AddComponent<Image>();
-        Child(item, "imgCutOff");
+        Obj("txtTicket", item.transform).AddComponent<Text>();
+        Obj("txtDesc", item.transform).AddComponent<Text>();
+        Obj("txtBuy", Obj("btnBuy", item.transform).transform).AddComponent<Text>();
+        Obj("imgTicket", item.transform).AddComponent<Image>();
+        Obj("imgCutOff", item.transform);
         item.AddComponent<CoinsShopItem>();
         GameObject coin = Host.NewPrefab("imgAward");
         coin.AddComponent<Image>();
@@ -57,22 +51,12 @@ public class ShopTopBarTests : GameTest
         Host.RegisterAsset("prefeb/UI/txtBuyFail", fail);
 
         CoinsShopUi shop = new GameObject("CoinShopUiController").AddComponent<CoinsShopUi>();
-        shop.content = Child(shop.gameObject, "content");
+        shop.content = Obj("content", shop.transform);
         shop.cvsCoinsShop = new GameObject("cvsCoinsShop", typeof(RectTransform));
         shop.coinsItem = item;
         shop.imgAwardModel = coin;
         shop.palTopUi = top.GetComponent<Image>();
         return shop;
-    }
-
-    /// <summary>Starts the game at "Loading" and runs it into the main menu that buildMenu builds.</summary>
-    static void StartGame(Action buildMenu)
-    {
-        Host.RegisterScene("Loading", () => LoadingTests.BuildLoadingScene());
-        Host.RegisterScene("MainMenu", buildMenu);
-        Host.LoadScene("Loading");
-        Assert.True(Host.RunUntil(() => Host.CurrentScene == "MainMenu", 300, 0.1f));
-        Host.Frame();
     }
 
     static Transform Pack(CoinsShopUi shop, int i) => shop.content.transform.GetChild(i);
@@ -84,6 +68,7 @@ public class ShopTopBarTests : GameTest
     {
         CoinsShopUi shop = null;
         StartGame(() => shop = BuildCoinShop());
+        Host.Frame();
 
         // Without the SDK the store's answer is the packs at "t$" + their price.
         Assert.Equal(5, shop.content.transform.childCount);
@@ -119,6 +104,7 @@ public class ShopTopBarTests : GameTest
         Host.Platform = RuntimePlatform.Android;
         CoinsShopUi shop = null;
         StartGame(() => shop = BuildCoinShop());
+        Host.Frame();
         GameSDKManager sdk = GameSDKManager.s_instance;
         Host.Frames(10);
         Assert.Equal(0, shop.content.transform.childCount);
@@ -155,6 +141,7 @@ public class ShopTopBarTests : GameTest
         PlayerPrefs.SetInt("GameTicket", 2);
         TopUiManager top = null;
         StartGame(() => top = BuildTopBar());
+        Host.Frame();
         Host.RegisterScene("RechargeShop", () => top = BuildTopBar());
         Host.RegisterScene("EquipShop", () => top = BuildTopBar());
 
