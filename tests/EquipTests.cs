@@ -23,7 +23,7 @@ public class EquipTests : GameTest
         shop.btnBuy = Ui<Button>("btnBuy", r); shop.btnBuy.gameObject.AddComponent<Image>();
         Ui<Text>("txtHasEquip", shop.btnBuy.transform); Obj("imgGold", shop.btnBuy.transform);
         Ui<Text>("txtPrice", shop.btnBuy.transform); Obj("imgEquiping", shop.btnBuy.transform);
-        shop.palTop = (top = TopBar()).gameObject.AddComponent<Image>();
+        shop.palTop = (top = BuildTopBar()).GetComponent<Image>();
         shop.rtCamera = Obj("rtCamera");
         foreach (string stand in new[] { "ErulerBow", "ErulerArrow" }) Obj("Animater", Obj(stand, shop.rtCamera.transform).transform);
         shop.imgSelect = Obj("imgSelect", r); Ui<Text>("Text", shop.imgSelect.transform);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The game keeps its state in statics, as it does in one Unity process: tests run one at a time.
@@ -60,6 +61,26 @@ public abstract class GameTest : IDisposable
 
     /// <summary>An object named name with component T, under parent (or at the root).</summary>
     internal static T Ui<T>(string name, Transform parent = null) where T : Component => Obj(name, parent).AddComponent<T>();
+
+    /// <summary>The top bar with its gold and ticket buttons, name and head picture, the coin panel
+    /// "palCoins" waiting above the screen and its mask.</summary>
+    internal static TopUiManager BuildTopBar()
+    {
+        GameObject bar = new GameObject("palTopUi");
+        bar.AddComponent<Image>();
+        TopUiManager top = bar.AddComponent<TopUiManager>();
+        top.btnGold = Obj("btnGold", bar.transform).AddComponent<Button>();
+        top.txtGold = Obj("txtGold", top.btnGold.transform).AddComponent<Text>();
+        top.btnTicket = Obj("btnTicket", bar.transform).AddComponent<Button>();
+        Obj("txtTicket", top.btnTicket.transform).AddComponent<Text>();
+        top.txtName = Obj("txtName", bar.transform).AddComponent<Text>();
+        top.imgHead = Obj("imgHead", bar.transform).AddComponent<Image>();
+        top.palCoinShop = new GameObject("palCoins");
+        top.palCoinShop.AddComponent<Image>().transform.localPosition = new Vector3(0, 800, 0);
+        top.palMask = new GameObject("palMask");
+        top.palMask.SetActive(false);
+        return top;
+    }
 
     /// <summary>The first start as Unity does it: scene "Loading" runs until it opens "MainMenu", built
     /// by buildMenu (an empty scene without one).</summary>

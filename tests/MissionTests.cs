@@ -19,18 +19,6 @@ static class MenuSceneKit
     }
 
 
-    /// <summary>A top bar as the menus have it: gold and ticket buttons, coin panel "palCoins" and its mask.</summary>
-    internal static TopUiManager TopBar()
-    {
-        TopUiManager top = Ui<TopUiManager>("palTop");
-        top.btnGold = Ui<Button>("btnGold", top.transform); Ui<Text>("txtGold", top.btnGold.transform);
-        top.btnTicket = Ui<Button>("btnTicket", top.transform); Ui<Text>("txtTicket", top.btnTicket.transform);
-        top.palCoinShop = Ui<Image>("palCoins").gameObject;
-        top.palMask = Obj("palMask"); top.palMask.SetActive(false);
-        top.txtName = Ui<Text>("txtName", top.transform); top.imgHead = Ui<Image>("imgHead", top.transform);
-        return top;
-    }
-
     internal static string Text(Transform t, string child) => t.Find(child).GetComponent<Text>().text;
 }
 
@@ -54,7 +42,7 @@ public class MissionTests : GameTest
         ui.palAdv = Ui<Image>("palAdv", r);
         ui.txtComplete = Ui<Text>("txtComplete", r);
         Ui<Image>("btmTicket", Obj("txtFinishAward", r).transform);
-        ui.topUiManager = top = MenuSceneKit.TopBar();
+        ui.topUiManager = top = BuildTopBar();
 
         GameObject item = Host.NewPrefab("missionItem");
         foreach (string t in new[] { "txtTarget", "txtGold", "txtMissionIdx" }) Ui<Text>(t, item.transform);

@@ -21,11 +21,7 @@ public class RankingTests : GameTest
     /// <summary>Scene "ChallegeRank": the top bar, then "UIControl" with the ranking screen and the SDK listener.</summary>
     static ChallengeRankingManager BuildRankScene()
     {
-        TopUiManager top = Ui<TopUiManager>("TopUi");
-        top.btnGold = Ui<Button>("btnGold", top.transform); Ui<Text>("txtGold", top.btnGold.transform);
-        top.btnTicket = Ui<Button>("btnTicket", top.transform); Ui<Text>("txtTicket", top.btnTicket.transform);
-        top.txtName = Ui<Text>("txtName", top.transform);
-        top.imgHead = Ui<Image>("imgHead", top.transform);
+        TopUiManager top = BuildTopBar();
 
         ChallengeRankingManager m = Ui<ChallengeRankingManager>("UIControl");
         m.gameObject.AddComponent<SDKListenner>();

@@ -12,26 +12,6 @@ using Xunit;
 public class ShopTopBarTests : GameTest
 {
 
-    /// <summary>The top bar with its gold and ticket buttons, name and head picture, the coin panel
-    /// "palCoins" waiting above the screen and its mask.</summary>
-    static TopUiManager BuildTopBar()
-    {
-        GameObject bar = new GameObject("palTopUi");
-        bar.AddComponent<Image>();
-        TopUiManager top = bar.AddComponent<TopUiManager>();
-        top.btnGold = Obj("btnGold", bar.transform).AddComponent<Button>();
-        top.txtGold = Obj("txtGold", top.btnGold.transform).AddComponent<Text>();
-        top.btnTicket = Obj("btnTicket", bar.transform).AddComponent<Button>();
-        Obj("txtTicket", top.btnTicket.transform).AddComponent<Text>();
-        top.txtName = Obj("txtName", bar.transform).AddComponent<Text>();
-        top.imgHead = Obj("imgHead", bar.transform).AddComponent<Image>();
-        top.palCoinShop = new GameObject("palCoins");
-        top.palCoinShop.AddComponent<Image>().transform.localPosition = new Vector3(0, 800, 0);
-        top.palMask = new GameObject("palMask");
-        top.palMask.SetActive(false);
-        return top;
-    }
-
     /// <summary>The coin shop: its controller, the list content, the pack prefab, the flying coin and
     /// the "buy failed" text prefab, beside a top bar.</summary>
     internal static CoinsShopUi BuildCoinShop()
