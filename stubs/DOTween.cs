@@ -1,6 +1,6 @@
 // Stand-in for DOTween (DG.Tweening), the tweening library: DOTween.Sequence, Tween/Tweener/Sequence,
 // Ease, RotateMode, the shortcut extensions the game calls (DOFade, DOLocalMoveX/Y, DOMoveY, DOScale,
-// DORotate, DOKill), TweenSettingsExtensions, TweenExtensions and ShortcutExtensions46.
+// DORotate, DOKill), TweenSettingsExtensions and ShortcutExtensions46.
 // Written from the game's callers. The engine's host loop drives every tween through TweenHost.Step.
 using System;
 using System.Collections.Generic;
@@ -14,11 +14,11 @@ namespace DG.Tweening
     /// <summary>The eases the game uses. Tweeners default to OutQuad, sequences to Linear.</summary>
     public enum Ease { Linear, InQuad, OutQuad, InOutQuad, InBack, OutBack, InOutBack }
 
-    /// <summary>Fast: the shortest way to the end angles; FastBeyond360: the plain difference.</summary>
-    public enum RotateMode { Fast, FastBeyond360 }
+    /// <summary>Fast: the shortest way to the end angles.</summary>
+    public enum RotateMode { Fast }
 
     /// <summary>
-    /// A tween. It starts playing at the first host step after it was made (after its delay), and
+    /// A tween. It starts playing at the first host step after it was made, and
     /// that is when it reads its start value. Once it is finished (and auto-killed) or killed, its
     /// target is null. If its target is destroyed it is killed without completing (DOTween's safe
     /// mode). A tween put into a Sequence is played by the sequence, on the sequence's time.
@@ -28,7 +28,6 @@ namespace DG.Tweening
         /// <summary>What the tween moves (the transform or graphic); null once finished or killed.</summary>
         public object target;
 
-        internal float delay;
         internal int loops = 1;
         internal Ease easeType;
         internal bool isIndependentUpdate;
@@ -39,7 +38,7 @@ namespace DG.Tweening
         internal Sequence parent;
         internal float seqStart;
         internal bool startupDone, isComplete;
-        internal float elapsed, delayElapsed;
+        internal float elapsed;
         internal int completedLoops;
 
         internal enum Status { Running, Done, Dead }
@@ -61,7 +60,7 @@ namespace DG.Tweening
             if (startupDone) Render(0f);
         }
 
-        /// <summary>Shows the tween at time t (from its start, delay excluded).</summary>
+        /// <summary>Shows the tween at time t (from its start).</summary>
         internal Status Goto(float t)
         {
             if (TargetGone) return Status.Dead;
@@ -90,13 +89,6 @@ namespace DG.Tweening
         internal void Advance(float dt)
         {
             if (!active || isComplete || parent != null) return;
-            if (delayElapsed < delay)
-            {
-                delayElapsed += dt;
-                if (delayElapsed < delay) return;
-                dt = delayElapsed - delay;
-                delayElapsed = delay;
-            }
             elapsed += dt;
             Status st = Goto(elapsed);
             if (!active) return;
@@ -198,7 +190,7 @@ namespace DG.Tweening
             t.parent = this;
             TweenHost.Remove(t);
             if (t.loops < 0) t.loops = 1;
-            t.seqStart = at + t.delay;
+            t.seqStart = at;
             children.Add(t);
         }
 
@@ -349,12 +341,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            if (t != null && t.active && !t.startupDone) t.delay = Math.Max(0f, delay);
-            return t;
-        }
-
         /// <summary>true: the tween runs on unscaled time (ignores Time.timeScale).</summary>
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
         {
@@ -387,17 +373,6 @@ namespace DG.Tweening
         {
             if (s != null && s.active) s.AddChild(t, Math.Max(0f, atPosition));
             return s;
-        }
-    }
-
-    public static class TweenExtensions
-    {
-        /// <summary>Kills the tween; complete = true first sends it to its end and runs OnComplete.</summary>
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t == null || !t.active) return;
-            if (complete) t.Complete();
-            t.Kill();
         }
     }
 

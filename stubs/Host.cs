@@ -89,7 +89,7 @@ namespace UnityEngine
         {
             // Unity finds a scene by name whatever its case: the registered name is the scene's.
             name = sceneOrder.Find(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) ?? name;
-            CurrentScene = name; SceneHistory.Add(name); Time.levelLoadTime = Time.time;
+            CurrentScene = name; SceneHistory.Add(name);
             BeginBatch();
             try { if (scenes.TryGetValue(name, out Action build)) build?.Invoke(); }
             finally { EndBatch(); }
@@ -162,11 +162,11 @@ namespace UnityEngine
 
         // input for the next frame
         public static void SetAxis(string name, float value) => Input.axes[name] = value;
-        /// <summary>GetKeyDown (or GetKeyUp on release) is true in the next frame only; GetKey while held.</summary>
+        /// <summary>GetKeyDown is true in the next frame only.</summary>
         public static void SetKey(KeyCode key, bool down)
         {
             if (down && Input.keys.Add(key)) Input.keysDown.Add(key);
-            if (!down && Input.keys.Remove(key)) Input.keysUp.Add(key);
+            if (!down) Input.keys.Remove(key);
         }
         /// <summary>GetMouseButtonDown/Up true in the next frame only; GetMouseButton while held.</summary>
         public static void SetMouseButton(int button, bool pressed)
@@ -175,7 +175,6 @@ namespace UnityEngine
             Input.mouse[button] = pressed;
             if (pressed) Input.mouseDown[button] = true; else Input.mouseUp[button] = true;
         }
-        public static void SetMousePosition(Vector3 position) => Input.mousePos = position;
         /// <summary>The touches of the next frame. After a frame, Began/Moved ones turn Stationary and
         /// Ended/Canceled ones are gone.</summary>
         public static void SetTouches(params Touch[] touches) { Input.touchList.Clear(); Input.touchList.AddRange(touches); }
@@ -193,16 +192,6 @@ namespace UnityEngine
             Collider colA = a.GetComponent<Collider>(), colB = b.GetComponent<Collider>();
             SendAll(a, "OnTriggerEnter", colB);
             SendAll(b, "OnTriggerEnter", colA);
-        }
-        /// <summary>OnApplicationPause(paused) on every active behaviour.</summary>
-        public static void ApplicationPause(bool paused)
-        {
-            foreach (MonoBehaviour b in behaviours.ToArray()) if (!b.destroyed && b.gameObject.activeInHierarchy) Send(b, "OnApplicationPause", paused);
-        }
-        /// <summary>OnApplicationQuit on every behaviour, as the engine does before it closes.</summary>
-        public static void ApplicationQuit()
-        {
-            foreach (MonoBehaviour b in behaviours.ToArray()) if (!b.destroyed && b.awoken) Send(b, "OnApplicationQuit");
         }
 
         // ---------------- engine internals ----------------
@@ -222,9 +211,6 @@ namespace UnityEngine
 
         sealed class InvokeEntry { public MonoBehaviour owner; public string method; public float due, rate; public bool dead; }
 
-        internal static int SceneCount => sceneOrder.Count;
-        internal static string SceneNameAt(int index) => index >= 0 && index < sceneOrder.Count ? sceneOrder[index] : "#" + index;
-        internal static int SceneIndexOf(string name) => sceneOrder.IndexOf(name);
         internal static void QueueSceneChange(string name) => pendingScene = name;
 
         static bool Runs(MonoBehaviour b) => !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
@@ -318,8 +304,6 @@ namespace UnityEngine
             methodCache[(type, name)] = m;
             return m;
         }
-
-        static readonly object NoArg = new object();
 
         /// <summary>Calls a message method if the behaviour has it (an IEnumerator result runs as a coroutine).</summary>
         static void Send(MonoBehaviour b, string message, object arg = null, bool hasArg = false)
@@ -432,8 +416,6 @@ namespace UnityEngine
             foreach (InvokeEntry e in invokes.Where(e => e.owner == (object)owner && (method == null || e.method == method))) e.dead = true;
             invokes.RemoveAll(e => e.dead);
         }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) =>
-            invokes.Any(e => !e.dead && e.owner == (object)owner && (method == null || e.method == method));
 
         static void RunInvokes()
         {

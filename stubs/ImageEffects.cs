@@ -9,11 +9,9 @@ namespace UnityStandardAssets.ImageEffects
 
     public class CameraMotionBlur : PostEffectsBase
     {
-        public float velocityScale = 0.375f, maxVelocity = 8f, minVelocity = 0.1f;
     }
 
     public class TiltShift : PostEffectsBase
     {
-        public float blurArea = 1f, maxBlurSize = 5f;
     }
 }

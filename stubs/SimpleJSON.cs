@@ -63,7 +63,6 @@ namespace SimpleJSON
         }
 
         public JSONArray AsArray { get { return this as JSONArray; } }
-        public JSONClass AsObject { get { return this as JSONClass; } }
 
         /// <summary>The node as JSON text.</summary>
         public override string ToString()
@@ -251,9 +250,6 @@ namespace SimpleJSON
         public JSONData(string aData) { data = aData ?? string.Empty; }
         internal JSONData(string aData, bool isBare) { data = aData; bare = isBare; }
         public JSONData(int aData) { data = aData.ToString(CultureInfo.InvariantCulture); bare = true; }
-        public JSONData(float aData) { data = aData.ToString("R", CultureInfo.InvariantCulture); bare = true; }
-        public JSONData(double aData) { data = aData.ToString("R", CultureInfo.InvariantCulture); bare = true; }
-        public JSONData(bool aData) { data = aData ? "true" : "false"; bare = true; }
 
         public override string Value { get { return data; } set { data = value ?? string.Empty; bare = false; } }
 

@@ -26,15 +26,11 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get => _timeScale; set => _timeScale = Math.Max(0f, value); }
         static float _timeScale = 1f;
-        /// <summary>The host's unscaled clock (frames are simulated, so it is not the wall clock).</summary>
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-        internal static float levelLoadTime;
         public static int frameCount { get; internal set; }
 
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = levelLoadTime = 0; _timeScale = 1f; fixedDeltaTime = 0.02f; frameCount = 0;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = 0; _timeScale = 1f; fixedDeltaTime = 0.02f; frameCount = 0;
         }
     }
 
@@ -44,39 +40,26 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        LeftShift = 304, RightShift = 303, LeftControl = 306, RightControl = 305,
-        Mouse0 = 323, Mouse1, Mouse2, Menu = 319,
+        Escape = 27,
     }
 
     /// <summary>Input state as the host set it for the frame (see Host.SetKey, SetMouseButton, ...).</summary>
     public static class Input
     {
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
         internal static readonly bool[] mouse = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
         internal static readonly List<Touch> touchList = new List<Touch>();
         internal static Vector3 mousePos;
 
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
-        public static bool anyKey => keys.Count > 0 || mouse.Any(b => b);
-        public static bool anyKeyDown => keysDown.Count > 0 || mouseDown.Any(b => b);
         public static bool GetMouseButton(int button) => button >= 0 && button < 3 && mouse[button];
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && mouseDown[button];
         public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && mouseUp[button];
@@ -84,12 +67,11 @@ namespace UnityEngine
         public static int touchCount => touchList.Count;
         public static Touch GetTouch(int index) => touchList[index];
         public static Touch[] touches => touchList.ToArray();
-        public static bool touchSupported => true;
 
         /// <summary>End of frame: down/up flags clear; began/moved touches become stationary, ended ones go.</summary>
         internal static void EndFrame()
         {
-            keysDown.Clear(); keysUp.Clear();
+            keysDown.Clear();
             Array.Clear(mouseDown, 0, 3); Array.Clear(mouseUp, 0, 3);
             touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (int i = 0; i < touchList.Count; i++)
@@ -99,7 +81,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            axes.Clear(); keys.Clear(); keysDown.Clear(); keysUp.Clear(); touchList.Clear();
+            axes.Clear(); keys.Clear(); keysDown.Clear(); touchList.Clear();
             Array.Clear(mouse, 0, 3); Array.Clear(mouseDown, 0, 3); Array.Clear(mouseUp, 0, 3); mousePos = Vector3.zero;
         }
     }
@@ -145,13 +127,10 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => prefs[key] = value;
-        public static void SetFloat(string key, float value) => prefs[key] = value;
         public static void SetString(string key, string value) => prefs[key] = value ?? "";
         public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static void DeleteKey(string key) => prefs.Remove(key);
         public static void DeleteAll() => prefs.Clear();
     }
 
@@ -165,7 +144,6 @@ namespace UnityEngine
         internal static void Reset() { registered.Clear(); textCache.Clear(); }
 
         public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         /// <summary>A registered asset of that type, else a TextAsset from Resources/&lt;path&gt;.json|.txt|.bytes, else null.</summary>
         public static Object Load(string path, Type systemType)
         {
@@ -184,7 +162,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static void UnloadUnusedAssets() { }
     }
 
     public class TextAsset : Object
@@ -193,7 +170,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { data = bytes; }
-        public byte[] bytes => (byte[])data.Clone();
         /// <summary>The bytes as UTF-8 (a leading byte-order mark is dropped).</summary>
         public string text => new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF');
         public override string ToString() => text;
@@ -247,36 +223,27 @@ namespace UnityEngine
         Sprite() { }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
             new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), name = texture != null ? texture.name : "" };
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) => Create(texture, rect, pivot);
     }
 
     public sealed class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
         AudioClip() { }
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
     }
 
     /// <summary>Plays nothing; keeps its state. A clip "plays" for its length of unscaled time.</summary>
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
-        public float pitch = 1f;
-        float _volume = 1f;
+        public bool loop;
         [NonSerialized] bool playing;
         [NonSerialized] float playStart, oneShotEnd = -1f;
-        public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
         public bool isPlaying =>
             (playing && clip != null && (loop || Time.unscaledTime - playStart < clip.length)) || Time.unscaledTime < oneShotEnd;
-        public float time => playing && clip != null && clip.length > 0 ? (Time.unscaledTime - playStart) % clip.length : 0f;
         public void Play() { if (clip == null) return; playing = true; playStart = Time.unscaledTime; }
         public void Stop() { playing = false; oneShotEnd = -1f; }
-        public void Pause() { playing = false; }
         public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
         public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) oneShotEnd = Math.Max(oneShotEnd, Time.unscaledTime + c.length); }
     }
@@ -291,7 +258,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         /// <summary>The renderer's own material (a copy of the shared one made on first use).</summary>
         public Material material
@@ -303,22 +269,15 @@ namespace UnityEngine
     }
     public class MeshRenderer : Renderer { }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public sealed class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+        public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
         public bool orthographic;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public float aspect => Screen.height > 0 ? (float)Screen.width / Screen.height : 1f;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
         public static Camera main =>
             Host.liveObjects.Where(g => g.tag == "MainCamera" && g.activeInHierarchy).Select(g => g.GetComponent<Camera>())
                 .FirstOrDefault(c => c != null && c.enabled);
-        public static Camera[] allCameras =>
-            Host.liveObjects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Camera>()).Where(c => c.enabled).ToArray();
 
         public Ray ScreenPointToRay(Vector3 p)
         {
@@ -332,42 +291,16 @@ namespace UnityEngine
             Vector3 dir = transform.rotation * new Vector3(nx * th * aspect, ny * th, 1f);
             return new Ray(transform.position + dir * nearClipPlane, dir);
         }
-        public Vector3 WorldToScreenPoint(Vector3 w)
-        {
-            Vector3 l = Quaternion.Inverse(transform.rotation) * (w - transform.position);
-            float nx, ny;
-            if (orthographic) { nx = l.x / (orthographicSize * aspect); ny = l.y / orthographicSize; }
-            else
-            {
-                float th = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-                nx = l.z != 0 ? l.x / (l.z * th * aspect) : 0; ny = l.z != 0 ? l.y / (l.z * th) : 0;
-            }
-            return new Vector3((nx + 1f) * 0.5f * Screen.width, (ny + 1f) * 0.5f * Screen.height, l.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 p)
-        {
-            // p.z is the depth along the camera's forward axis.
-            Ray r = ScreenPointToRay(p);
-            Vector3 fwd = transform.forward; float cos = Vector3.Dot(r.direction, fwd);
-            return orthographic ? r.origin + fwd * (p.z - nearClipPlane) : transform.position + r.direction * (cos != 0 ? p.z / cos : 0);
-        }
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
-        public float scaleFactor = 1f;
-        public bool overrideSorting;
     }
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
+        OSXPlayer = 1, WindowsPlayer = 2, Android = 11,
+        LinuxPlayer = 13,
     }
 
     public static class Application
@@ -378,16 +311,8 @@ namespace UnityEngine
         internal static RuntimePlatform currentPlatform = RealPlatform;
         /// <summary>The real OS unless the host set another (Host.Platform).</summary>
         public static RuntimePlatform platform => currentPlatform;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => currentPlatform == RuntimePlatform.Android || currentPlatform == RuntimePlatform.IPhonePlayer;
-        public static string persistentDataPath => AppContext.BaseDirectory;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         /// <summary>Recorded as Host.QuitCalled; the process goes on.</summary>
         public static void Quit() { Host.QuitCalled = true; }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class Screen
@@ -395,12 +320,10 @@ namespace UnityEngine
         public const int DefaultWidth = 1920, DefaultHeight = 1080;
         public static int width { get; set; } = DefaultWidth;
         public static int height { get; set; } = DefaultHeight;
-        public static float dpi => 96f;
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
         internal static void Reset() { width = DefaultWidth; height = DefaultHeight; }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     /// <summary>Writes to the console and keeps the lines in Host.LogMessages.</summary>
     public static class Debug
@@ -413,16 +336,9 @@ namespace UnityEngine
             if (type == LogType.Log) Console.WriteLine(text); else Console.Error.WriteLine(type + ": " + text);
         }
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception e) => Write(LogType.Exception, e);
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
     }
 
     /// <summary>A real download (HttpClient). isDone when it ends; error holds the failure text, else null.
@@ -464,10 +380,7 @@ namespace UnityEngine
             }
         }
         internal void Wait() { if (!isDone) { try { task.Wait(); } catch { } _ = isDone; } }
-        public float progress => isDone ? 1f : 0f;
         public string error { get { Wait(); return _error; } }
-        public byte[] bytes { get { Wait(); return _bytes; } }
-        public string text { get { Wait(); return Encoding.UTF8.GetString(_bytes); } }
         /// <summary>The downloaded image; an 8x8 texture when the bytes are not an image (as Unity gives).</summary>
         public Texture2D texture
         {
@@ -485,22 +398,12 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         public string className { get; }
-        public AndroidJavaObject(string className, params object[] args)
-        {
-            this.className = className;
-            Host.AndroidCalls.Add(new Host.AndroidCall(className, "<init>", args, false));
-        }
         private protected AndroidJavaObject(string className, bool record) { this.className = className; }
         public void Call(string methodName, params object[] args) => Host.AndroidCalls.Add(new Host.AndroidCall(className, methodName, args, false));
-        public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return Answer<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) => Host.AndroidCalls.Add(new Host.AndroidCall(className, methodName, args, true));
         public T CallStatic<T>(string methodName, params object[] args) { CallStatic(methodName, args); return Answer<T>(methodName); }
         // The device's answer: the default value, unless a test set one in Host.AndroidAnswers.
         static T Answer<T>(string methodName) => Host.AndroidAnswers.TryGetValue(methodName, out object v) ? (T)v : default;
-        public T Get<T>(string fieldName) => default;
-        public T GetStatic<T>(string fieldName) => default;
-        public void Set<T>(string fieldName, T value) { }
-        public void SetStatic<T>(string fieldName, T value) { }
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject

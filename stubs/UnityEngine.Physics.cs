@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: physics. Rigidbody (forces gathered, then applied and integrated with
-// gravity by the host loop's FixedUpdate stage), Collider/BoxCollider/SphereCollider/CapsuleCollider
+// gravity by the host loop's FixedUpdate stage), Collider/CapsuleCollider
 // (world bounds from the transform), Physics.Raycast (a real ray test against the colliders' bounds),
 // RaycastHit, Collision/ContactPoint (made by Host.Collide), ForceMode.
 using System;
@@ -14,11 +14,8 @@ namespace UnityEngine
     {
         public Vector3 velocity, angularVelocity;
         public float mass = 1f, drag, angularDrag = 0.05f;
-        public bool useGravity = true, isKinematic, detectCollisions = true;
+        public bool useGravity = true, isKinematic;
         [NonSerialized] internal Vector3 pendingForce, pendingImpulse; // per mass: force is scaled by dt later
-
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 
         /// <summary>Takes effect at the next physics step, as in Unity.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -32,9 +29,6 @@ namespace UnityEngine
                 case ForceMode.VelocityChange: pendingImpulse += force; break;
             }
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-        public void MovePosition(Vector3 p) => transform.position = p;
-        public void MoveRotation(Quaternion q) => transform.rotation = q;
 
         /// <summary>One physics step of dt seconds.</summary>
         internal void Step(float dt)
@@ -56,8 +50,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
         /// <summary>The local box (centre, size) that the world bounds are taken from.</summary>
         internal virtual Bounds LocalBox => new Bounds(Vector3.zero, Vector3.one);
         /// <summary>The world axis-aligned box around the transformed local box.</summary>
@@ -97,18 +89,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class BoxCollider : Collider
-    {
-        public Vector3 center, size = Vector3.one;
-        internal override Bounds LocalBox => new Bounds(center, size);
-    }
-
-    public sealed class SphereCollider : Collider
-    {
-        public Vector3 center; public float radius = 0.5f;
-        internal override Bounds LocalBox => new Bounds(center, Vector3.one * (2 * radius));
-    }
-
     public sealed class CapsuleCollider : Collider
     {
         public Vector3 center;
@@ -126,8 +106,6 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider { get; set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public struct ContactPoint
@@ -144,7 +122,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Collider collider { get; internal set; }
         public Rigidbody rigidbody { get; internal set; }
-        public Transform transform => gameObject != null ? gameObject.transform : null;
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
     }
@@ -165,18 +142,6 @@ namespace UnityEngine
             foreach (Collider c in Colliders(layerMask).ToList())
                 if (c.Raycast(ray, out RaycastHit h, maxDistance) && (!any || h.distance < hitInfo.distance)) { hitInfo = h; any = true; }
             return any;
-        }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(ray, out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            var hits = new List<RaycastHit>();
-            foreach (Collider c in Colliders(layerMask).ToList()) if (c.Raycast(ray, out RaycastHit h, maxDistance)) hits.Add(h);
-            return hits.OrderBy(h => h.distance).ToArray();
         }
     }
 }
