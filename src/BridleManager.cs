@@ -94,7 +94,7 @@ public class BridleManager : MonoBehaviour {
 				shootController.isIgnoreOutArrow = true;
 				GameLevTargetManager.CheckChangeTargetRecOutObj();
 				shootController.setShootStatus (ShootStatus.showResult);
-				Invoke ("DestroyCurArrow", shootController.timeWhenshowResult);
+				shootController.Invoke ("DestroyCurArrow", shootController.timeWhenshowResult);
 				return;
 			} else {
 				Allscore = score;

@@ -182,8 +182,8 @@ public class GameSDKManager : MonoBehaviour
 	public void BeginLoginLoadGGPLBProc(Object callbackClssLogin, Object callbackClssRank) {
 		ResetSdkProc();
 		SetProcData();
-		AddChildPro(new ProcFlow(SDKEventType.googleplusLogin, 2, 7, null));
-		AddChildPro(new ProcFlow(SDKEventType.loadGGPSelfLB, 3, 7, null));
+		AddChildPro(new ProcFlow(SDKEventType.googleplusLogin, 2, 6, null));
+		AddChildPro(new ProcFlow(SDKEventType.loadGGPSelfLB, 3, 6, null));
 		AddChildPro(new ProcFlow(SDKEventType.callbackLogin, 4, 7, callbackClssLogin));
 		AddChildPro(new ProcFlow(SDKEventType.loadGGPCenterLB, 5, 6, null));
 		AddChildPro(new ProcFlow(SDKEventType.callbackGGPLBSuc, 7, 7, callbackClssRank));

@@ -133,6 +133,8 @@ public class GameUiManger : MonoBehaviour
         reflushFinishBoder();
 
         LoadSelfHead();
+        SetBtnMask(btnMusicInSet, MusicManager.isMusicEnable);
+        SetBtnMask(btnSoundInSet, MusicManager.isSoundEnable);
 
         txtDistance.text = GameDataManager.GetGameLevData().distBridle + "m";
         if (GameConfig.isUseSDK)
@@ -1161,11 +1163,13 @@ public class GameUiManger : MonoBehaviour
     public void ClickBtnSoundInSet(){
         MusicManager.ChangeSoundEnable();
         MusicManager.PlaySound("sound/UiButton");
+        SetBtnMask(btnSoundInSet, MusicManager.isSoundEnable);
     }
 
     public void ClickBtnMusicInSet(){
         MusicManager.ChangeMusicEnable();
         MusicManager.PlaySound("sound/UiButton");
+        SetBtnMask(btnMusicInSet, MusicManager.isMusicEnable);
     }
 
     public void ShowSkipPal(){

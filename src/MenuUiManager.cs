@@ -287,10 +287,10 @@ public class MenuUiManager : MonoBehaviour {
     }
     public void ClickBtnAdvEnd()
     {
-        // A reward is given only when the cooldown is over and the SDK reports a video can be
-        // shown.
+        // A reward is given only when the cooldown is over and, with the SDK, it reports a video
+        // can be shown.
         if(!CDManager.IsAdvGoldInCD() 
-			&& GameSDKManager.s_instance.CanShowVideo()){
+			&& (!GameConfig.isUseSDK || GameSDKManager.s_instance.CanShowVideo())){
 			// The cooldown starts before the video plays, so a second tap cannot ask for another
 			// reward meanwhile.
 			CDManager.SetAdvGoldCD();

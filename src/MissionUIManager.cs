@@ -209,7 +209,7 @@ public class MissionUIManager : MonoBehaviour
 
         if (hasNotFinish)
         {
-            if (GameSDKManager.s_instance.CanShowVideo())
+            if (!GameConfig.isUseSDK || GameSDKManager.s_instance.CanShowVideo())
             {
                 // Without the SDK the refresh happens at once, with no ad shown.
                 if (GameConfig.isUseSDK)

@@ -444,7 +444,8 @@ public class ShootManager : MonoBehaviour {
                 {
                     GameDataManager.SetTrainStar(GameDataManager.curTrainLevel, finStarCount);
                 }
-                GameDataManager.SetTrainHisRcd(GameDataManager.curTrainLevel, RingsManager.totalScore);
+                if (RingsManager.totalScore > GameDataManager.GetTrainHisRcd(GameDataManager.curTrainLevel))
+                    GameDataManager.SetTrainHisRcd(GameDataManager.curTrainLevel, RingsManager.totalScore);
 
             }
             else if (GameDataManager.gameMode == GameMode.mission)

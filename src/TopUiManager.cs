@@ -112,7 +112,7 @@ public class TopUiManager : MonoBehaviour {
     /// <summary>
     /// Signed in but without info yet: login is started again with this bar passed in as the
     /// callback target. Signed out: the loaded flag is cleared so the next sign-in fetches the info
-    /// again.
+    /// again, and the Facebook player is shown if signed in there.
     /// </summary>
     void RefreshGoogleSelfLB()
     {
@@ -138,6 +138,7 @@ public class TopUiManager : MonoBehaviour {
         else
         {
             isLoadTexture = false;
+            RefreshFBSelfLB();
         }
     }
 

@@ -62,6 +62,17 @@ public abstract class GameTest : IDisposable
     /// <summary>An object named name with component T, under parent (or at the root).</summary>
     internal static T Ui<T>(string name, Transform parent = null) where T : Component => Obj(name, parent).AddComponent<T>();
 
+    /// <summary>A settings switch: a Button with the imgMask and imgClose that SetBtnMask moves and shows.</summary>
+    internal static Button Switch(string name, Transform parent = null)
+    {
+        Button button = Ui<Button>(name, parent);
+        Ui<Image>("imgMask", button.transform);
+        Ui<Image>("imgClose", button.transform);
+        return button;
+    }
+
+    internal static bool CloseShown(Button button) => button.transform.Find("imgClose").gameObject.activeSelf;
+
     /// <summary>The top bar with its gold and ticket buttons, name and head picture, the coin panel
     /// "palCoins" waiting above the screen and its mask.</summary>
     internal static TopUiManager BuildTopBar()

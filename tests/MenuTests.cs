@@ -6,16 +6,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-
-    /// <summary>A settings switch: a Button with the imgMask and imgClose that SetBtnMask moves and shows.</summary>
-    static Button Switch(string name)
-    {
-        Button button = Ui<Button>(name);
-        Ui<Image>("imgMask", button.transform);
-        Ui<Image>("imgClose", button.transform);
-        return button;
-    }
-
     /// <summary>Builds scene "MainMenu": the MenuUiManager with its panel, mask, switches and buttons.</summary>
     internal static MenuUiManager BuildMenuScene()
     {
@@ -32,6 +22,7 @@ public class MenuTests : GameTest
         menu.btnAdv = Ui<Button>("btnAdv");
         Ui<Text>("txtPrice", Ui<Image>("imgPrice", menu.btnAdv.transform).transform);
         Ui<Text>("txtCutdown", menu.btnAdv.transform);
+        menu.coinsShopUi = ShopTopBarTests.BuildCoinShop();
         return menu;
     }
 
@@ -46,7 +37,6 @@ public class MenuTests : GameTest
 
     static Text Countdown(MenuUiManager menu) => menu.btnAdv.transform.Find("txtCutdown").GetComponent<Text>();
     static float MaskX(Button button) => button.transform.Find("imgMask").localPosition.x;
-    static bool CloseShown(Button button) => button.transform.Find("imgClose").gameObject.activeSelf;
 
     [Fact]
     public void J2_MainMenu()
@@ -77,12 +67,12 @@ public class MenuTests : GameTest
         Assert.False(menu.palMask.activeSelf);
         Assert.Equal(700f, menu.palSetting.transform.localPosition.y, 2);
 
-        // No video is ready without the SDK: the reward button pays nothing and starts no cooldown.
+        // Without the SDK the reward button pays the gold at once, then counts its cooldown down.
         menu.ClickBtnAdvEnd();
-        Assert.Equal(0, GameDataManager.gold);
-        Assert.False(CDManager.IsAdvGoldInCD());
-        Assert.True(menu.btnAdv.interactable);
-        Assert.Equal("00:00", Countdown(menu).text);
+        Assert.Equal(GameConfig.goldPerAdv, GameDataManager.gold);
+        Assert.True(CDManager.IsAdvGoldInCD());
+        Assert.False(menu.btnAdv.interactable);
+        Assert.Matches("^0[45]:[0-9]{2}$", Countdown(menu).text);
 
         // The mode buttons set the mode and push their screen.
         menu.ClickBtnMissionEnd();
@@ -113,8 +103,6 @@ public class MenuTests : GameTest
         Host.Platform = RuntimePlatform.Android;
         Host.AndroidAnswers["canShowVideo"] = true;
         MenuUiManager menu = StartToMenu();
-        menu.coinsShopUi = ShopTopBarTests.BuildCoinShop();
-        Host.Frame();
 
         menu.ClickBtnAdvEnd();
         Assert.True(CDManager.IsAdvGoldInCD());

@@ -126,6 +126,13 @@ public class MissionTests : GameTest
         Assert.Equal(5, Items().Count);
         Assert.Equal("5/20", ui.txtComplete.text);
 
+        // Nothing waits to be collected: without the SDK the refresh happens at once and rebuilds the list.
+        List<Transform> before = Items();
+        ui.ViewAdvForReflushMissions();
+        Host.Frame();
+        Assert.All(before, t => Assert.True(t == null));
+        Assert.Equal(new[] { 4, 5, 6, 7, 8 }, MissionDataManager.GetCurMissionsPool());
+
         // Start one: the chosen pool index is kept and the loading screen opens.
         Items()[1].GetComponent<MissionItemManager>().GotoGameCallBack();
         Host.Frame();

@@ -239,7 +239,7 @@ public class RankingTests : GameTest
         GameSDKManager sdk = GameSDKManager.s_instance;
         Assert.Contains(Host.AndroidCalls, c => c.Method == "onPlayEvent" && (int)c.Args[0] == 10);   // the sign-in request
         if (failure == "sign-in refused")
-            sdk.OnMessageGoogleLogin("false");   // the flow ends: no board, the screen keeps waiting
+            sdk.OnMessageGoogleLogin("false");   // the flow fails: no board
         else if (failure == "sign-in unanswered")
             Host.Frames((int)(GameConfig.waitingTimeForSDK * 10) + 2, 0.1f);   // SDKListenner gives up
         else
@@ -250,6 +250,9 @@ public class RankingTests : GameTest
             sdk.OnMessageFacebookGetScore("[{\"data\":[]}]");
             m.ClickLoadRanklist();
             sdk.OnMessageFacebookGetScore("");   // LoadFailCallback
+        }
+        if (failure != "sign-in unanswered")   // a fail step says so and stops the spinner
+        {
             Assert.Equal("Loading Rankings Failed, Please back and enjoy other mode.", Txt(m.palWaitingForRank, "txtPrompt"));
             Assert.False(m.palWaitingForRank.transform.Find("imgLoadingBtm").gameObject.activeSelf);
         }

@@ -157,6 +157,7 @@ public abstract class ShootSceneTest : GameTest
         ui.palPayForMoreArrow = Obj("palPayForMoreArrow", cvsPause); ui.palMaskGame = Obj("palMaskGame", cvsPause);
         ui.palPayForSkip = Ui<Image>("palPayForSkip", cvsPause); Ui<Button>("btnOk", ui.palPayForSkip.transform);
         ui.PalSkipMask = Ui<Image>("PalSkipMask", cvsPause); ui.txtDistance = Ui<Text>("txtDistance", cvsTarget);
+        ui.btnMusicInSet = Switch("btnMusicInSet", cvsPause); ui.btnSoundInSet = Switch("btnSoundInSet", cvsPause);
     }
 
     /// <summary>Starts the game through Loading to the main menu, readies the mode as its menu does
@@ -259,6 +260,17 @@ public class ShootTests : ShootSceneTest
         Assert.Equal("2/5", Text(gameUiShow, "txtArrowCount"));
         Assert.True(Host.RunUntil(() => Status == ShootStatus.drawArrow, 900));
         Assert.NotSame(missed, shooter.GetCurArrow());   // next arrow on the bow
+
+        // Off the face but in the target's trigger: a miss, and the arrow is taken away once it is shown.
+        Host.SetMouseButton(0, true);
+        Assert.True(Host.RunUntil(() => Status == ShootStatus.aiming, 120));
+        Host.SetMouseButton(0, false);
+        GameObject outArrow = shooter.GetCurArrow();
+        Assert.True(Host.RunUntil(() => outArrow.transform.position.z >= Bridle.position.z - 0.05f, 900));
+        outArrow.transform.position = Bridle.position + new Vector3(0, 0.5f, 0);
+        Host.Trigger(outArrow, Bridle.gameObject);
+        Assert.Equal(ShootStatus.showResult, Status);
+        Assert.True(Host.RunUntil(() => outArrow == null, (int)(shooter.timeWhenshowResult * 60) + 2));
     }
 
     [Fact]
@@ -284,7 +296,11 @@ public class ShootTests : ShootSceneTest
     [Fact]
     public void J6_FinishALevel()
     {
+        PlayerPrefs.SetInt("isMusicEnable", 0);
         StartTraining(1);
+        Assert.True(CloseShown(ui.btnMusicInSet) && !CloseShown(ui.btnSoundInSet));   // the switches show the state
+        ui.ClickBtnSoundInSet();
+        Assert.True(CloseShown(ui.btnSoundInSet));
         ui.BeginGame();
         for (int i = 0; i < 4; i++) Shoot(0, 0);
         // The last arrow hits off the bullseye: the camera's cinematic follow times the slow motion.
@@ -305,6 +321,15 @@ public class ShootTests : ShootSceneTest
         Assert.Equal(49, GameDataManager.GetTrainHisRcd(1));
         Assert.True(ui.btnContinue.gameObject.activeSelf);
         for (int i = 0; i < 3; i++) Assert.True(GameLevTargetManager.IsPassed(i));   // each announced once
+
+        // A worse replay passes but keeps the record.
+        ui.ClickBtnRestart();
+        Assert.True(Host.RunUntil(() => Status == ShootStatus.showTarget, 60));
+        ui.BeginGame();
+        for (int i = 0; i < 5; i++) Shoot(0.1f, 0);
+        WaitFinishPanel();
+        Assert.Equal("PASSED", Text(palFinish, "txtResult"));
+        Assert.Equal(49, GameDataManager.GetTrainHisRcd(1));
     }
 
     [Theory]

@@ -139,8 +139,12 @@ public class ShopTopBarTests : GameTest
         Assert.False(top.palMask.activeSelf);
         Assert.Equal(800f, panel.localPosition.y, 3);
 
-        // Signed in without the SDK: the name, and no picture (the player has no picture address).
+        // Signed in without the SDK, first with Facebook, then Google: the name, and no picture (the
+        // player has no picture address).
         Assert.Equal("", top.txtName.text);
+        top.ClickFacebookEnd();
+        Host.Frames(3);
+        Assert.Equal("LocalArcher", top.txtName.text);
         top.ClickGooglePlusEnd();
         Host.Frames(3);
         Assert.Equal("LocalArcher", top.txtName.text);
