@@ -28,6 +28,8 @@ public class CDManager  {
     public static void CancelAdvGoldCD()
     {
         isAdvGoldCd = false;
+        PlayerPrefs.SetString("AdvGoldCD", string.Empty);
+        PlayerPrefs.Save ();
     }
 
     public static float CalSurplusTimeForAdvTime()

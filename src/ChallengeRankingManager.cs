@@ -44,10 +44,12 @@ public class ChallengeRankingManager : MonoBehaviour
 
 
 		// With no tickets the leaderboard is never requested and the mission panel is shown
-		// instead.
+		// instead, with nothing left loading.
 		if (GameDataManager.ticket == 0) {
 			palGotoMission.SetActive (true);
 			palWaitingForRank.gameObject.SetActive (false);
+			palMask.gameObject.SetActive (false);
+			isLoading = false;
 		} else {
 			palGotoMission.SetActive (false);
 			palWaitingForRank.gameObject.SetActive (true);

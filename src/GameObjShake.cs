@@ -51,12 +51,13 @@ public class GameObjShake : MonoBehaviour
 
             // Duration counts down in seconds scaled by decreaseFactor.
             shake -= Time.deltaTime * decreaseFactor;
+            // Back at the rest place once the shake ends; while idle the object is left free to move.
+            if (shake <= 0)
+                camTransform.localPosition = originalPos;
         }
         else
         {
             shake = 0f;
-            // Runs every idle frame, so it pins the object at originalPos while not shaking.
-            camTransform.localPosition = originalPos;
         }
     }
 

@@ -374,8 +374,9 @@ public class GameSDKManager : MonoBehaviour
 	//是否已经缓存好视频
 	public bool CanShowVideo() {
 		if(Application.platform == RuntimePlatform.Android) {
-			AndroidJavaClass jc = new AndroidJavaClass(ANDROID_CLASS);
-			return jc.CallStatic<bool>("canShowVideo");
+			using (AndroidJavaClass jc = new AndroidJavaClass(ANDROID_CLASS)) {
+				return jc.CallStatic<bool>("canShowVideo");
+			}
 		}
 
 		return false;
@@ -383,7 +384,7 @@ public class GameSDKManager : MonoBehaviour
 
 	/**-------------------------AD Start -----------------------**/
 	public void ShowBanner(bool isShow) {
-		UnityCallAndroid("onAdControlEvent", 0);
+		UnityCallAndroid("onAdControlEvent", isShow ? 0 : 3);
 	}
 
 	public void ShowBannerToTop(bool isTop) {

@@ -1039,10 +1039,10 @@ public class GameUiManger : MonoBehaviour
         animation0.SetEase(Ease.OutBack);
     }
 
-    void DeletePassTargetShow()
+    void DeletePassTargetShow(GameObject banner)
     {
-        if(passTargeShow)
-            Destroy(passTargeShow);
+        if(banner)
+            Destroy(banner);
     }
 
     /// <summary>
@@ -1053,10 +1053,9 @@ public class GameUiManger : MonoBehaviour
     {
         reflushPauseBoder();
 
-        // passTargeShow holds only the newest banner. If a second one is shown before the first
-        // finishes, the first banner's completion destroys the newer one and the first is left
-        // behind.
+        // passTargeShow holds only the newest banner; each sequence's completion destroys its own.
         passTargeShow = Instantiate(palPassTarget);
+        GameObject banner = passTargeShow;
         passTargeShow.transform.SetParent(cvsTarget.transform, false);
 
         float heightTarget = palPassTarget.GetComponent<Image>().rectTransform.rect.height + 10f;
@@ -1094,7 +1093,7 @@ public class GameUiManger : MonoBehaviour
             mySequence.Insert(1f, animation2);
         }
 
-        mySequence.OnComplete(DeletePassTargetShow);
+        mySequence.OnComplete(() => DeletePassTargetShow(banner));
 
     }
 
@@ -1116,12 +1115,13 @@ public class GameUiManger : MonoBehaviour
     }
 
     /// <summary>
-    /// Paying grants exactly one arrow (set, not added) and continues via nextRound. Gold is
-    /// deducted here without checking the ChangeGold result.
+    /// Paying grants exactly one arrow (set, not added) and continues via nextRound. Without
+    /// enough gold nothing is paid or granted and the offer stays open.
     /// </summary>
     public void ClickBtnPayExtraArrow()
     {
-        GameDataManager.ChangeGold(-GameConfig.castForExtralArrow);
+        if (!GameDataManager.ChangeGold(-GameConfig.castForExtralArrow))
+            return;
         ArrowCountManager arrowCountCom = gameUiShow.GetComponent<ArrowCountManager>();
         arrowCountCom.arrowCount = 1;
         HideExtraArrowBorder();

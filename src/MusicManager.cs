@@ -42,15 +42,15 @@ public class MusicManager : MonoBehaviour {
     /// <param name="index">Clip index.</param>
     static public void PlayMusic(int index)
     {
+        // The clip is swapped only when the index changes, also while music is off, so turning it
+        // on plays the track last asked for; Play restarts the current clip from the start.
+        if (curClipIndex != index)
+        {
+            curClipIndex=index;
+            _backMusicSource.clip = clip[curClipIndex];
+        }
         if (isMusicEnable)
         {
-            // The clip is swapped only when the index changes; Play restarts the current clip from
-            // the start in either case.
-            if (curClipIndex != index)
-            {
-                curClipIndex=index;
-                _backMusicSource.clip = clip[curClipIndex];
-            }
             _backMusicSource.Play();
         }
     }
@@ -116,7 +116,7 @@ public class MusicManager : MonoBehaviour {
             musicValue = 0;
         }else
         {
-            // Turning music on resumes whichever clip was last selected.
+            // Turning music on plays whichever clip was last asked for.
             PlayMusic(curClipIndex);
         }
         PlayerPrefs.SetInt("isMusicEnable", musicValue);

@@ -358,7 +358,8 @@ public class ShootManager : MonoBehaviour {
             PassTargetModeFinish();
         }
 
-        if (status == ShootStatus.Sucess)
+        // The challenge's last round waits for the AI, and counts as a success.
+        if (status == ShootStatus.Sucess || status == ShootStatus.waitAiGame)
         {
             UmengTrack.Track(UmengTrack.TRACK_ID.Level, 2, GameDataManager.GetGameLevData().umengID, string.Empty, 0, 0);
         }
@@ -884,10 +885,10 @@ public class ShootManager : MonoBehaviour {
     {
         Vector2 offsetRotation = Random.insideUnitCircle * 2.0f;
 
-        initRotation.x = offsetRotation.x;
-        // The vertical angle is always at least 1 degree, at most 3, in the negative direction;
-        // the horizontal angle is within ±2.
-        initRotation.y = -1 - Mathf.Abs(offsetRotation.y);
+        initRotation.y = offsetRotation.x;
+        // The vertical angle (Euler x, pitch) is always at least 1 degree, at most 3, in the
+        // negative direction (upward); the horizontal angle (Euler y, yaw) is within ±2.
+        initRotation.x = -1 - Mathf.Abs(offsetRotation.y);
         
 
         transform.rotation = Quaternion.Euler(initRotation);

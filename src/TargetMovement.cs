@@ -96,7 +96,7 @@ public class TargetMovement : MonoBehaviour {
         //vibrate not actually moving,but the target carry the vibration effect
         if (moveTime - moveStartTime >= moveCycle)
         {
-            transform.position = initPostion;
+            target.transform.position = initPostion;
         }
         else
         {

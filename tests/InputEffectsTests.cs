@@ -134,6 +134,10 @@ public class InputEffectsTests : GameTest
         Assert.True(offsets.Min(o => o.y) < 0 && offsets.Max(o => o.y) > 0);
         Host.Frames(3);
         AssertNear(rest, shake.transform.localPosition);
+        // Between shakes the object is free to move.
+        shake.transform.localPosition = new Vector3(4, 5, 6);
+        Host.Frame();
+        AssertNear(new Vector3(4, 5, 6), shake.transform.localPosition);
 
         // Every collision and trigger contact is logged.
         GameObject arrow = new GameObject("Arrow");

@@ -74,7 +74,7 @@ public class RankingTests : GameTest
         GameDataManager.ChangeTicket(-GameConfig.ticketCount);
         ChallengeRankingManager m = OpenRanking();
         Assert.True(m.palGotoMission.activeSelf);
-        Assert.False(m.palWaitingForRank.gameObject.activeSelf);
+        Assert.False(m.palWaitingForRank.gameObject.activeSelf || m.palMask.gameObject.activeSelf || m.isLoading);
         Assert.False(GameSDKManager.s_instance.isGoogleLogin);
         m.ClickBtnPlay();
         Host.Frames(2);

@@ -352,6 +352,23 @@ public class ShootTests : ShootSceneTest
         Assert.Equal(0, GameDataManager.gold);                     // missions pay when collected
     }
 
+    [Fact]
+    public void Vibration_EndsWithTheTargetBackAtItsStart()
+    {
+        GameObject face = new GameObject("face");
+        face.transform.position = new Vector3(0, 1.5f, 10);
+        TargetMovement vibrate = new GameObject("vibrate").AddComponent<TargetMovement>();
+        vibrate.target = face; vibrate.movenType = MoveType.vibrate;
+        vibrate.curveMove = new AnimationCurve(); vibrate.curveMove.AddKey(0, 1); vibrate.moveCycle = 0.5f;
+        Host.Frame();                                      // its Start
+        vibrate.ResetParam();                              // as a hit does
+        vibrate.Move();
+        Assert.Equal(15f, face.transform.position.z, 3);   // shaken along z
+        for (int i = 0; i < 40; i++) { Host.Frame(); vibrate.Move(); }
+        Assert.Equal(new Vector3(0, 1.5f, 10), face.transform.position);
+        Assert.Equal(Vector3.zero, vibrate.transform.position);
+    }
+
     [Theory]
     [InlineData(0.01f, 11)]    // inside half a ring: bullseye
     [InlineData(0.03f, 10)]
