@@ -24,7 +24,7 @@ public abstract class ShootSceneTest : GameTest
     protected Transform Bridle => shooter.bridle.transform;
     protected string Text(GameObject root, string path) => root.transform.Find(path).GetComponent<Text>().text;
 
-    static AnimationCurve Curve(params float[] tv)
+    protected static AnimationCurve Curve(params float[] tv)
     {
         var c = new AnimationCurve();
         for (int i = 0; i < tv.Length; i += 2) c.AddKey(tv[i], tv[i + 1]);
@@ -359,7 +359,7 @@ public class ShootTests : ShootSceneTest
         face.transform.position = new Vector3(0, 1.5f, 10);
         TargetMovement vibrate = new GameObject("vibrate").AddComponent<TargetMovement>();
         vibrate.target = face; vibrate.movenType = MoveType.vibrate;
-        vibrate.curveMove = new AnimationCurve(); vibrate.curveMove.AddKey(0, 1); vibrate.moveCycle = 0.5f;
+        vibrate.curveMove = Curve(0, 1); vibrate.moveCycle = 0.5f;
         Host.Frame();                                      // its Start
         vibrate.ResetParam();                              // as a hit does
         vibrate.Move();
