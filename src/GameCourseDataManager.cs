@@ -53,8 +53,7 @@ public class GameCourseDataManager {
     int bits = 32;
     int index = id / bits;
     int offset = id % bits;
-    int mask = 0;
-    mask = 1 << offset;
+    int mask = 1 << offset;
     return System.Convert.ToBoolean(mapsetCourse[index] & mask);
   }
 
@@ -62,8 +61,7 @@ public class GameCourseDataManager {
     int bits = 32;
     int index = id / bits;
     int offset = id % bits;
-    int mask = 0;
-    mask = 1 << offset;
+    int mask = 1 << offset;
     if (isFinish) {
       mapsetCourse[index] = mapsetCourse[index] | mask;
     } else {

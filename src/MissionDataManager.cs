@@ -42,8 +42,7 @@ public class MissionDataManager  {
 
         for (int i = 0; i < arrayResLength; i++)
             mapsetMission[i] = 0;
-        int[] temp;
-        temp = PlayerPrefsX.GetIntArray("mapsetMission");
+        int[] temp = PlayerPrefsX.GetIntArray("mapsetMission");
         for (int i = 0; i < temp.Length; i++)
         {
             // Merges saved bits so progress survives; a saved array longer than the new one would
@@ -68,8 +67,7 @@ public class MissionDataManager  {
         int bit_index = id / oneBitTypeCount;         //求出数组的下标，一个int占了4个字节，一个字节八个比特位置
         int bit_pos = id % oneBitTypeCount;           //求出这个下标偏移的比特位置
 
-        int p = 0;
-        p = 1 << bit_pos;                             //移位之后得到我们要保存的这个int型8位中的某一位是1
+        int p = 1 << bit_pos;                             //移位之后得到我们要保存的这个int型8位中的某一位是1
 
         return Convert.ToBoolean(mapsetMission[bit_index] & p);//0或非零,bool类型的结果
     }
@@ -80,8 +78,7 @@ public class MissionDataManager  {
         int bit_index = id / oneBitTypeCount;         //求出数组的下标，一个int占了4个字节，一个字节八个比特位置
         int bit_pos = id % oneBitTypeCount;           //求出这个下标偏移的比特位置
 
-        int p = 0;
-        p = 1 << bit_pos;                             //移位之后得到我们要保存的这个int型8位中的某一位是1 
+        int p = 1 << bit_pos;                             //移位之后得到我们要保存的这个int型8位中的某一位是1 
 
         if (isFinish)
         {
@@ -164,13 +161,13 @@ public class MissionDataManager  {
     }
 
     //刷新当前的任务Pool
-    public static int GenerateBitchMission()
+    public static int GenerateBatchMission()
     {
         curMissions.Clear();
-        int uncompleteMissionsCount = 5;
+        int batchMissionCount = 5;
         // With five or fewer left, the pool is every remaining mission and the return is the
         // actual count.
-        if (uncompeleteMissions.Count  <= uncompleteMissionsCount) {
+        if (uncompeleteMissions.Count  <= batchMissionCount) {
             for (int j = 0; j < uncompeleteMissions.Count; j++)
             {
                 curMissions.Add(uncompeleteMissions[j]);
@@ -182,12 +179,12 @@ public class MissionDataManager  {
         // Early in progress the pool takes the first five unfinished missions in order instead of
         // random ones.
         if (uncompeleteMissions.Count > missionDatas.Count - GameConfig.prepMissionCount) {
-            for (int j = 0; j < uncompleteMissionsCount; j++)
+            for (int j = 0; j < batchMissionCount; j++)
             {
                 curMissions.Add(uncompeleteMissions[j]);
             }
         } else {
-            for (int i = 0; i < uncompleteMissionsCount; i++)
+            for (int i = 0; i < batchMissionCount; i++)
             {
                 int ranNum = -1;
                 int data = -1;
@@ -204,7 +201,7 @@ public class MissionDataManager  {
 
         PlayerPrefsX.SetIntList("MissionPool", curMissions);
 
-        return uncompleteMissionsCount;
+        return batchMissionCount;
     }
 
     //领取任务奖励完了之后，应该从任务池中移除
@@ -230,7 +227,7 @@ public class MissionDataManager  {
         curMissions = PlayerPrefsX.GetIntList("MissionPool");
         if(curMissions.Count == 0)
         {
-            GenerateBitchMission();
+            GenerateBatchMission();
         }
     }
 
@@ -239,7 +236,7 @@ public class MissionDataManager  {
     {
         if (curMissions.Count == 0)
         {
-            GenerateBitchMission();
+            GenerateBatchMission();
         }
     }
 
@@ -253,13 +250,12 @@ public class MissionDataManager  {
     //获取任务数据
     public static GameLevData GetCurMissionData(int index)
     {
-        GameLevData levdata = missionDatas[curMissions[index]];
-        return levdata;
+        return missionDatas[curMissions[index]];
     }
 
     //得到当前训练场景数据
     public static GameLevData GetCurMissionLevData()
     {
-        return missionDatas[MissionDataManager.GetCurMissionDataId()]; ;
+        return missionDatas[GetCurMissionDataId()];
     }
 }

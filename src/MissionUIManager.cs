@@ -42,7 +42,7 @@ public class MissionUIManager : MonoBehaviour
         curMissionsPool = MissionDataManager.GetCurMissionsPool();
         if(curMissionsPool.Count==0)
         {
-            MissionDataManager.GenerateBitchMission();
+            MissionDataManager.GenerateBatchMission();
             curMissionsPool = MissionDataManager.GetCurMissionsPool();
         }
         LoadMissionItems();
@@ -148,7 +148,7 @@ public class MissionUIManager : MonoBehaviour
     }
     void GenerateNewMissionItems()
     {
-        MissionDataManager.GenerateBitchMission();
+        MissionDataManager.GenerateBatchMission();
         curMissionsPool = MissionDataManager.GetCurMissionsPool();
         LoadMissionItems();
         UmengTrack.Track(UmengTrack.TRACK_ID.MissionsRound, 0, "finish_missions");
@@ -162,7 +162,7 @@ public class MissionUIManager : MonoBehaviour
 
     public void ReflushMissionsCallback()
     {
-        MissionDataManager.GenerateBitchMission();
+        MissionDataManager.GenerateBatchMission();
         curMissionsPool = MissionDataManager.GetCurMissionsPool();
         LoadMissionItems();
         UmengTrack.Track(UmengTrack.TRACK_ID.MissionsRound, 0, "vedio_reflush");

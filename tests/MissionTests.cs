@@ -147,7 +147,7 @@ public class MissionTests : GameTest
     {
         StartGame();
         for (int id = 0; id < 12; id++) MissionDataManager.FinishOneMission(id);
-        MissionDataManager.GenerateBitchMission();
+        MissionDataManager.GenerateBatchMission();
         MenuSceneKit.Go("MissionSelect", BuildMissionScene);
         Host.Frames(2);
         Assert.True(ui.palAdv.gameObject.activeSelf);
@@ -201,14 +201,14 @@ public class MissionTests : GameTest
         MissionDataManager.InitMissionData();
         Assert.Equal(new[] { 0, 1, 2, 3, 4 }, MissionDataManager.GetCurMissionsPool());
         FinishFirst(5);
-        MissionDataManager.GenerateBitchMission();
+        MissionDataManager.GenerateBatchMission();
         Assert.Equal(new[] { 5, 6, 7, 8, 9 }, MissionDataManager.GetCurMissionsPool());
 
         FinishFirst(GameConfig.prepMissionCount);
         var seen = new HashSet<int>();
         for (int n = 0; n < 20; n++)
         {
-            Assert.Equal(5, MissionDataManager.GenerateBitchMission());
+            Assert.Equal(5, MissionDataManager.GenerateBatchMission());
             List<int> pool = MissionDataManager.GetCurMissionsPool();
             Assert.Equal(5, pool.Distinct().Count());
             Assert.All(pool, id => Assert.InRange(id, 10, 19));
@@ -225,7 +225,7 @@ public class MissionTests : GameTest
     {
         MissionDataManager.InitMissionData();
         FinishFirst(done);
-        Assert.Equal(expected, MissionDataManager.GenerateBitchMission());
+        Assert.Equal(expected, MissionDataManager.GenerateBatchMission());
         List<int> pool = MissionDataManager.GetCurMissionsPool();
         Assert.Equal(expected, pool.Distinct().Count());
         Assert.All(pool, id => Assert.InRange(id, done, 19));
