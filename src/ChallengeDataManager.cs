@@ -18,8 +18,8 @@ public class ChallengeDataManager {
   public static int fullArrowCounts = 0;
 
   static bool isNewRecord = false;
-  public static int rank = 100;
-  public static int lastRank = 100;
+  public static int rank = GameConfig.defaultRank;
+  public static int lastRank = GameConfig.defaultRank;
   public static List<CurRoundRankRst> curRankList = new List<CurRoundRankRst>();
   public static List<ChallengeRankData> challengeRankList = new List<ChallengeRankData>();
 
@@ -56,28 +56,21 @@ public class ChallengeDataManager {
   /// rank, meaning none has been saved yet.
   /// </summary>
   static void ReadLocalChallengeRecord() {
-    string tmpKeyName;
-    tmpKeyName = "ChallengeBestRings";
-    historyRingsRecord = PlayerPrefs.GetInt(tmpKeyName, 0);
+    historyRingsRecord = PlayerPrefs.GetInt("ChallengeBestRings", 0);
 
-    tmpKeyName = "ChallengeOldBestRings";
-    historyOldRingsRecord = PlayerPrefs.GetInt(tmpKeyName, 0);
+    historyOldRingsRecord = PlayerPrefs.GetInt("ChallengeOldBestRings", 0);
 
-    tmpKeyName = "ChallengeBestRound";
-    historyRoundRecord = PlayerPrefs.GetInt(tmpKeyName, 0);
+    historyRoundRecord = PlayerPrefs.GetInt("ChallengeBestRound", 0);
 
-    tmpKeyName = "ChallengeBestRank";
-    historyRankRecord = PlayerPrefs.GetInt(tmpKeyName, 0);
+    historyRankRecord = PlayerPrefs.GetInt("ChallengeBestRank", 0);
 
-    tmpKeyName = "googleHistRank";
-    googleHistRank = PlayerPrefs.GetInt(tmpKeyName, -1);
+    googleHistRank = PlayerPrefs.GetInt("googleHistRank", -1);
   }
 
   public static int googleHistRank = -1;
   public static void SaveGoogleHistRank(int rank) {
     googleHistRank = rank;
-    string tmpKeyName = "googleHistRank";
-    PlayerPrefs.SetInt(tmpKeyName, googleHistRank);
+    PlayerPrefs.SetInt("googleHistRank", googleHistRank);
     PlayerPrefs.Save();
   }
 
@@ -89,11 +82,9 @@ public class ChallengeDataManager {
     return historyRingsRecord;
   }
 
-  public static void SaveGoogleOldRecord(int rank) {
-    historyOldRingsRecord = rank;
-    string tmpKeyName;
-    tmpKeyName = "ChallengeOldBestRings";
-    PlayerPrefs.SetInt(tmpKeyName, historyOldRingsRecord);
+  public static void SaveGoogleOldRecord(int rings) {
+    historyOldRingsRecord = rings;
+    PlayerPrefs.SetInt("ChallengeOldBestRings", historyOldRingsRecord);
     PlayerPrefs.Save();
   }
 
@@ -103,9 +94,7 @@ public class ChallengeDataManager {
 
   public static void SaveChallengeBestRings(int rings) {
     historyRingsRecord = rings;
-    string tmpKeyName;
-    tmpKeyName = "ChallengeBestRings";
-    PlayerPrefs.SetInt(tmpKeyName, historyRingsRecord);
+    PlayerPrefs.SetInt("ChallengeBestRings", historyRingsRecord);
     PlayerPrefs.Save();
   }
 
@@ -115,9 +104,7 @@ public class ChallengeDataManager {
 
   public static void SaveChallengeBestRank(int rank) {
     historyRankRecord = rank;
-    string tmpKeyName;
-    tmpKeyName = "ChallengeBestRank";
-    PlayerPrefs.SetInt(tmpKeyName, historyRankRecord);
+    PlayerPrefs.SetInt("ChallengeBestRank", historyRankRecord);
     PlayerPrefs.Save();
   }
 
@@ -129,15 +116,13 @@ public class ChallengeDataManager {
     // Stored one-based: reaching index 4 saves 5, which is why CheckBreakRecord compares against
     // the value minus one.
     historyRoundRecord = round + 1;
-    string tmpKeyName;
-    tmpKeyName = "ChallengeBestRound";
-    PlayerPrefs.SetInt(tmpKeyName, historyRoundRecord);
+    PlayerPrefs.SetInt("ChallengeBestRound", historyRoundRecord);
     PlayerPrefs.Save();
   }
 
   public static GameLevData GetCurRoundData() {
     // curIndex must lie inside the loaded round list; no bounds check is done here.
-    return challengeDatas[ChallengeDataManager.curIndex];
+    return challengeDatas[curIndex];
   }
 
   public static int GetRoundDataCount() {
@@ -185,8 +170,7 @@ public class ChallengeDataManager {
   public static int BalanceReward() {
     // Rounded half of rings times the round's difficulty: 37 rings at difficulty 3 gives 55.5,
     // which Mathf.Round turns into 56.
-    int value = (int)Mathf.Round(curRings * challengeDatas[curIndex].degreeOfDifficulty / 2f);
-    return value;
+    return (int)Mathf.Round(curRings * challengeDatas[curIndex].degreeOfDifficulty / 2f);
   }
 
   public static bool IsBreakRecord() {
@@ -327,16 +311,16 @@ public class ChallengeDataManager {
 
   public static void TestLoadLB() {
     string str="{\"data\":[{\"headUri\":\"content://com.google.android.gms.games.background/images/69d0b273/164\",\"score\":11,\"user\":{\"id\":\"g00000000000000000001\",\"name\":\"SampleArcher001\"},\"rank\":1}]}";
-    SimpleJSON.JSONNode dd = SimpleJSON.JSONNode.Parse(str);
-    SimpleJSON.JSONNode aa = dd["data"];
+    SimpleJSON.JSONNode json = SimpleJSON.JSONNode.Parse(str);
+    SimpleJSON.JSONNode data = json["data"];
     googleChallengeRankList.Clear();
-    for (int i = 0; i < aa.Count; i++) {
+    for (int i = 0; i < data.Count; i++) {
       GooglePlayScoreInfo playScore = new GooglePlayScoreInfo();
-      playScore.id = (string)aa[i]["user"]["id"];
-      playScore.name = (string)aa[i]["user"]["name"];
-      playScore.headUri = (string)aa[i]["headUri"];
-      playScore.score = aa[i]["score"].AsInt;
-      playScore.rank = aa[i]["rank"].AsInt;
+      playScore.id = data[i]["user"]["id"];
+      playScore.name = data[i]["user"]["name"];
+      playScore.headUri = data[i]["headUri"];
+      playScore.score = data[i]["score"].AsInt;
+      playScore.rank = data[i]["rank"].AsInt;
       googleChallengeRankList.Add(playScore);
     }
   }
@@ -349,21 +333,19 @@ public class ChallengeDataManager {
     int addGold = 0;
 
     if (newRank > 0) {
-      // Despite its name, oldRank holds the current best ring total, not a rank.
-      int oldRank = GetChallengeBestRings();
+      int bestRings = GetChallengeBestRings();
       if ((newRank < googleHistRank) || (googleHistRank < 0)) {
-        int oldLev = GetPlayerLev(oldRank);
-        int newLev = GetPlayerLev(GetChallengeOldRecord());
-        int levCount = GameConfig.challegeLevValue.Length;
-        if (oldLev > newLev) {
+        int curLev = GetPlayerLev(bestRings);
+        int paidLev = GetPlayerLev(GetChallengeOldRecord());
+        if (curLev > paidLev) {
           // Sums the reward of every level from the one last paid up to the current one; for
           // example, going from level 2 to 4 pays entries 2 and 3.
-          for (int i = newLev; i < oldLev; i++) {
+          for (int i = paidLev; i < curLev; i++) {
             addGold = addGold + GameConfig.challegeLevReward[i];
           }
         }
         // The current best becomes the baseline, so the same levels cannot pay again.
-        SaveGoogleOldRecord(oldRank);
+        SaveGoogleOldRecord(bestRings);
       }
     }
 
