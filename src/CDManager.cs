@@ -91,14 +91,14 @@ public class CDManager  {
 		// this negative, which keeps the cooldown active.
 		DateTime lastCDTime = Convert.ToDateTime (curCd);
 		TimeSpan diff = currentTime - lastCDTime;
-		float surplusTime = (float)diff.TotalSeconds;
-		if (surplusTime >= GameConfig.advCdTimeForGold) {
+		float elapsedTime = (float)diff.TotalSeconds;
+		if (elapsedTime >= GameConfig.advCdTimeForGold) {
 			isAdvGoldCd=false;
 		} else {
 			isAdvGoldCd=true;
 			// Rebases the start onto this session's Time.time so the remaining time continues,
 			// e.g. 30 s elapsed gives start = now - 30.
-			lastCDStartForAdvGold = Time.time - surplusTime;
+			lastCDStartForAdvGold = Time.time - elapsedTime;
 		}
 	}
 

@@ -487,7 +487,7 @@ public class CameraManager : MonoBehaviour {
 		float bridleZPos = GameObject.Find ("bridle").transform.position.z;
 		Vector3 camPos = shootCamera.transform.position;
 		float curDistCmraBrl = bridleZPos - camPos.z;
-		float zOffset = minOffsetPerf.x - initOffsetPerf.x;
+		float xOffset = minOffsetPerf.x - initOffsetPerf.x;
 		float yOffset = minOffsetPerf.y - initOffsetPerf.y;
 		Vector3 arrowPosEditor = arrow.transform.position;
 		distInitBtwArrowAndBridle = bridleZPos - arrowPosEditor.z;
@@ -496,7 +496,7 @@ public class CameraManager : MonoBehaviour {
 		// second gives 0.125 seconds.
 		timeShooting = distInitBtwArrowAndBridle / rigibodyArrow.velocity.z / 2;
 		lastTimeShooting = 0;
-		flySpeedPerf.x = zOffset / timeShooting;
+		flySpeedPerf.x = xOffset / timeShooting;
 		flySpeedPerf.y = yOffset / timeShooting;
 		perfSpeedFirstHalfZ = -(camPos.z - arrowPosEditor.z)/ timeShooting;
 		perfSpeedSecondHalfZ = -distLastBtwCameraAndArrow / timeShooting;

@@ -120,8 +120,8 @@ public class ChallengeRankingManager : MonoBehaviour
 
 				} else {
 					// Places gained, e.g. stored 10 and now 7 shows 3.
-					int data = ChallengeDataManager.GetGoogleHistRank () - GameSDKManager.s_instance.selfGGPLB.rank;
-					palRank.transform.Find ("txtRiseData").GetComponent<Text> ().text = data.ToString ();
+					int rise = ChallengeDataManager.GetGoogleHistRank () - GameSDKManager.s_instance.selfGGPLB.rank;
+					palRank.transform.Find ("txtRiseData").GetComponent<Text> ().text = rise.ToString ();
 				}
 
 
@@ -219,9 +219,9 @@ public class ChallengeRankingManager : MonoBehaviour
 
 			string imgHead = "imgHead" + id;
 			string picUrl=fbInfo.imageSource;
-			Image holeImg = palMedalsPodium.gameObject.transform.Find (imgHead).GetComponent<Image> ();
+			Image headImg = palMedalsPodium.gameObject.transform.Find (imgHead).GetComponent<Image> ();
 
-			DownloadPicture (picUrl, holeImg);
+			DownloadPicture (picUrl, headImg);
 
 			string txtResult= "txtResult" + id;
 			palMedalsPodium.gameObject.transform.Find (txtResult).GetComponent<Text> ().text = fbInfo.score.ToString();
@@ -252,8 +252,8 @@ public class ChallengeRankingManager : MonoBehaviour
 
 			string imgHead = "imgHead" + id;
 			string picUrl=pgInfo.headUri;
-			Image holeImg = palMedalsPodium.gameObject.transform.Find (imgHead).GetComponent<Image> ();
-			DownloadPicture (picUrl, holeImg);
+			Image headImg = palMedalsPodium.gameObject.transform.Find (imgHead).GetComponent<Image> ();
+			DownloadPicture (picUrl, headImg);
 
 			string txtResult= "txtResult" + id;
 			palMedalsPodium.gameObject.transform.Find (txtResult).GetComponent<Text> ().text = pgInfo.score.ToString();

@@ -262,16 +262,16 @@ public class GameLevTargetManager  {
     //是否完成了足够数量的目标
     public static bool IsFinishTargets()
     {
-        int targetCount = 0;
+        int passCount = 0;
 
         for (int i = 0; i < GameLevTargetManager.GetTargetCount(); i++)
         {
             if (GameLevTargetManager.IsPassTarget(i,true))
             {
-                targetCount++;
+                passCount++;
             }
         }
-        if (targetCount >= passNeedStar)
+        if (passCount >= passNeedStar)
         {
             return true;
         }
@@ -282,16 +282,16 @@ public class GameLevTargetManager  {
     //获取完成的星数
     public static int GetFinishStar()
     {
-        int targetCount = 0;
+        int passCount = 0;
         for (int i = 0; i < GameLevTargetManager.GetTargetCount(); i++)
         {
             if (GameLevTargetManager.IsPassTarget(i, true))
             {
-                targetCount++;
+                passCount++;
             }
         }
 
-        return targetCount;
+        return passCount;
     }
 
     //判断游戏是否成功

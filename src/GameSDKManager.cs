@@ -741,30 +741,30 @@ public class GameSDKManager : MonoBehaviour
 	}
 
 	public void OnMessageVideoReward(string str) {
-		string MISTATKE = "other";
+		string rewardType = "other";
 
 		string stateType = "other";
 		if (str == "1") {
 			stateType = "finish";
 			if (eventType == SDKEventType.viewAdvForGold) {
-				MISTATKE = "AddGold";
+				rewardType = "AddGold";
 				(callbackClass as CoinsShopUi).AdvForGoldCallback();
 			} else if (eventType == SDKEventType.viewAdvForReflushMissionPool) {
-				MISTATKE = "ReflushMissions";
+				rewardType = "ReflushMissions";
 				(callbackClass as MissionUIManager).ReflushMissionsCallback();
 			}
 				
 		} else {
 			if (eventType == SDKEventType.viewAdvForGold) {
-				MISTATKE = "AddGold";
+				rewardType = "AddGold";
 			} else if (eventType == SDKEventType.viewAdvForReflushMissionPool) {
-				MISTATKE = "ReflushMissions";
+				rewardType = "ReflushMissions";
 			}
 
 			stateType = "exit";
 		}
 
-		UmengTrack.Track(UmengTrack.TRACK_ID.WatchVedio, 0, MISTATKE, stateType, 0, 0);
+		UmengTrack.Track(UmengTrack.TRACK_ID.WatchVedio, 0, rewardType, stateType, 0, 0);
 	}
 
 	public void OnMessageFacebookGetScore(string str) {

@@ -1432,9 +1432,9 @@ public class GameUiManger : MonoBehaviour
         int listIndex = UnityEngine.Random.Range(0, preRefreshRank.Count);
         int index = preRefreshRank[listIndex];
 
-        int i2 = index + 1;
+        int row = index + 1;
 
-        string palName = "palPlayerResult" + i2;
+        string palName = "palPlayerResult" + row;
         GameObject palPlayer = palCurRank.transform.Find(palName).gameObject;
 
         Image btmArrowRslt = palPlayer.transform.Find("btmArrowRslt").GetComponent<Image>();
@@ -1485,9 +1485,9 @@ public class GameUiManger : MonoBehaviour
         {
             int index = preRefreshRank[i];
 
-            int i2 = index + 1;
+            int row = index + 1;
 
-            string palName = "palPlayerResult" + i2;
+            string palName = "palPlayerResult" + row;
             GameObject palPlayer = palCurRank.transform.Find(palName).gameObject;
 
             Image btmArrowRslt = palPlayer.transform.Find("btmArrowRslt").GetComponent<Image>();

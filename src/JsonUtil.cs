@@ -92,7 +92,7 @@ public class JsonUtil
     {
         string path = "Conf/EquipConf";
         string dataKey = "EquipDatas";
-        string dataKey2 = "newPlayerEquips";
+        string newPlayerDataKey = "newPlayerEquips";
         TextAsset textAsset = Resources.Load(path) as TextAsset;
         JSONNode jsonNode = JSON.Parse(textAsset.text);
         EquipConfData equipConfData = new EquipConfData();
@@ -141,7 +141,7 @@ public class JsonUtil
         }
         equipConfData.newPlayerEquipId = new List<int>();
         // Starting equipment is listed by id only; ids are not checked against equipDataList.
-        JSONNode newPlayerEquipLink = jsonNode[dataKey2];
+        JSONNode newPlayerEquipLink = jsonNode[newPlayerDataKey];
         for (int i = 0; i < newPlayerEquipLink.Count; ++i)
         {
             int equipId = newPlayerEquipLink[i]["id"].AsInt;

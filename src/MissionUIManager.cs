@@ -119,20 +119,20 @@ public class MissionUIManager : MonoBehaviour
     /// </summary>
     public void ReOrderMissionItems(int index)
     {
-        int curIndex = 0;
+        int newIndex = 0;
         for (int i=0;i< contentMissions.transform.childCount; ++i)
         {
             if (index != i)
             {
                 GameObject childItem = contentMissions.transform.GetChild(i).gameObject;
                 MissionItemManager itemManager = childItem.GetComponent<MissionItemManager>();
-                itemManager.SetMissionIdx(curIndex);
-                ++curIndex;
+                itemManager.SetMissionIdx(newIndex);
+                ++newIndex;
             }
         }
         // No other item was left, so the whole batch is done: a bonus ticket follows shortly, then
         // a new batch.
-        if (curIndex == 0)
+        if (newIndex == 0)
             Invoke("AwardTicketBeforeMission", 0.5f);
     }
 

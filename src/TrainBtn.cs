@@ -51,7 +51,7 @@ public class TrainBtn : MonoBehaviour {
         GameDataManager.curTrainLevel = trainLevel;
         GameLevTargetManager.ResetTargetData();
        
-        string mapUrl = "loading";
-        SceneOperator.GotoScene(mapUrl);
+        string sceneName = "loading";
+        SceneOperator.GotoScene(sceneName);
     }
 }
