@@ -31,13 +31,12 @@ public class ArrowCountManager : MonoBehaviour {
 
 	public void RefreshArrowCount()
 	{
-		int temp = arrowCount;
 		// Challenge shows only the remaining count; other modes show remaining over the level
 		// total, e.g. 3/10.
 		if (GameDataManager.gameMode == GameMode.challenge) {
-			text.text = temp.ToString ();
+			text.text = arrowCount.ToString ();
 		} else {
-			text.text = temp + "/"+GameDataManager.GetGameLevData().arrowCount;
+			text.text = arrowCount + "/"+GameDataManager.GetGameLevData().arrowCount;
 		}
 	}
 

@@ -131,7 +131,7 @@ public class BridleManager : MonoBehaviour {
 			Debug.Log ("hit bridle! time=" + Time.time);
 			// Moves the arrow 0.03 along its local Z before scoring. The distance is measured from
 			// that new position.
-			e.gameObject.transform.localPosition = e.gameObject.transform.localPosition + new Vector3 (0, 0, 0.03f);;
+			e.gameObject.transform.localPosition = e.gameObject.transform.localPosition + new Vector3 (0, 0, 0.03f);
 			Vector3 v = e.gameObject.transform.position - transform.position;
 			v.z = 0;
 			float distance = v.magnitude;

@@ -157,7 +157,7 @@ public class ChallengeRankingManager : MonoBehaviour
 
 		// Displayed rank is one-based, while the list index is zero-based.
 		item.transform.Find ("txtRank").GetComponent<Text> ().text = (index + 1).ToString();
-		item.transform.Find ("txtName").GetComponent<Text> ().text = pglbInfo.name.ToString();
+		item.transform.Find ("txtName").GetComponent<Text> ().text = pglbInfo.name;
 		item.transform.Find ("txtResult").GetComponent<Text> ().text= pglbInfo.score.ToString();//result
 
 
@@ -175,7 +175,7 @@ public class ChallengeRankingManager : MonoBehaviour
 		FacebookUserInfo fbInfo= (FacebookUserInfo)GameSDKManager.s_instance.GetFacebookRankList()[index - 1] ;		
 
 		item.transform.Find ("txtRank").GetComponent<Text> ().text = (index + 1).ToString();
-		item.transform.Find ("txtName").GetComponent<Text> ().text = fbInfo.name.ToString();
+		item.transform.Find ("txtName").GetComponent<Text> ().text = fbInfo.name;
 		item.transform.Find ("txtResult").GetComponent<Text> ().text= fbInfo.score.ToString();//result
 
 
@@ -215,16 +215,16 @@ public class ChallengeRankingManager : MonoBehaviour
 			FacebookUserInfo fbInfo= (FacebookUserInfo)GameSDKManager.s_instance.GetFacebookRankList()[id-1] ;
 
 			string txtName = "txtName" + id;
-			palMedalsPodium.gameObject.transform.Find (txtName).GetComponent<Text> ().text = fbInfo.name;		
+			palMedalsPodium.transform.Find (txtName).GetComponent<Text> ().text = fbInfo.name;		
 
 			string imgHead = "imgHead" + id;
 			string picUrl=fbInfo.imageSource;
-			Image headImg = palMedalsPodium.gameObject.transform.Find (imgHead).GetComponent<Image> ();
+			Image headImg = palMedalsPodium.transform.Find (imgHead).GetComponent<Image> ();
 
 			DownloadPicture (picUrl, headImg);
 
 			string txtResult= "txtResult" + id;
-			palMedalsPodium.gameObject.transform.Find (txtResult).GetComponent<Text> ().text = fbInfo.score.ToString();
+			palMedalsPodium.transform.Find (txtResult).GetComponent<Text> ().text = fbInfo.score.ToString();
 			//result
 		}
 	}
@@ -248,15 +248,15 @@ public class ChallengeRankingManager : MonoBehaviour
 		for (int id = 1; id <= showCnt; id++) {
 			GooglePlayScoreInfo pgInfo= GameSDKManager.s_instance.GetGGPLBList()[id-1] ;
 			string txtName = "txtName" + id;
-			palMedalsPodium.gameObject.transform.Find (txtName).GetComponent<Text> ().text = pgInfo.name;		
+			palMedalsPodium.transform.Find (txtName).GetComponent<Text> ().text = pgInfo.name;		
 
 			string imgHead = "imgHead" + id;
 			string picUrl=pgInfo.headUri;
-			Image headImg = palMedalsPodium.gameObject.transform.Find (imgHead).GetComponent<Image> ();
+			Image headImg = palMedalsPodium.transform.Find (imgHead).GetComponent<Image> ();
 			DownloadPicture (picUrl, headImg);
 
 			string txtResult= "txtResult" + id;
-			palMedalsPodium.gameObject.transform.Find (txtResult).GetComponent<Text> ().text = pgInfo.score.ToString();
+			palMedalsPodium.transform.Find (txtResult).GetComponent<Text> ().text = pgInfo.score.ToString();
 		}
 	}
 
@@ -269,7 +269,7 @@ public class ChallengeRankingManager : MonoBehaviour
 		// spent only once.
 		if (isPrepareGame)
 			return;
-		GameDataManager.gameMode = GameMode.@challenge;
+		GameDataManager.gameMode = GameMode.challenge;
 
 		// On success one ticket is spent and the challenge data is reset before the Loading scene
 		// is entered.

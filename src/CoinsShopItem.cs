@@ -10,7 +10,7 @@ public class CoinsShopItem : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Looked up by name at Start, replacing any reference assigned in the inspector.
-		coinsShopUi = GameObject.Find ("CoinShopUiController").gameObject.GetComponent<CoinsShopUi> ();
+		coinsShopUi = GameObject.Find ("CoinShopUiController").GetComponent<CoinsShopUi> ();
 	}
 
 

@@ -86,7 +86,7 @@ public class CoinsShopUi : MonoBehaviour {
 
 		for (int i = 0; i < count; i++) {
 
-			GameObject gmo = Instantiate (coinsItem) as GameObject;
+			GameObject gmo = Instantiate (coinsItem);
 			gmo.transform.SetParent (content.transform, false);
 
 			CoinsShopItem csi = gmo.GetComponent<CoinsShopItem> ();
@@ -107,13 +107,11 @@ public class CoinsShopUi : MonoBehaviour {
 
 		int awardImgCount = 30;
 
-		float flyDistance = Screen.height;
-
 		float posXRange = Screen.width / 2 - 10;
 
 		for (int i = 0; i < awardImgCount; i++) {
 
-			GameObject imgAward = Instantiate (imgAwardModel) as GameObject;
+			GameObject imgAward = Instantiate (imgAwardModel);
 
 			imgAward.transform.SetParent(cvsCoinsShop.transform,false);
 

@@ -168,7 +168,7 @@ public class EquipShopUiManager : MonoBehaviour {
 			//创建属性item
 			int propType = ed.levelDataList [i].propType;
 
-			GameObject gmo = Instantiate(palPropItem) as GameObject;
+			GameObject gmo = Instantiate(palPropItem);
 			gmo.transform.SetParent(palProp.transform,false);
 
 			propItemList.Add(gmo);
@@ -179,7 +179,7 @@ public class EquipShopUiManager : MonoBehaviour {
 			txtName.text = ptd.name;
 
 			Slider sld = gmo.transform.Find("sldPropItem").GetComponent<Slider>();
-			sld.value = (float)ed.levelDataList[i].level / (float)ptd.levelDataList.Count;
+			sld.value = (float)ed.levelDataList[i].level / ptd.levelDataList.Count;
 
 			//设置进度，当前级别
 			gmo.transform.Find("txtPercent").GetComponent<Text>().text = "level" + ed.levelDataList[i].level;

@@ -101,7 +101,7 @@ public class GameCourseManager : MonoBehaviour {
     txtCoursePrompt.color = tmpColor;
     // Loops 100 or 1000 times approximate running forever; DOKill before each restart stops the
     // tweens from piling up.
-    Tween tweenFade1 = txtCoursePrompt.DOFade(0, 2f).SetEase(Ease.InQuad).SetLoops(100);
+    txtCoursePrompt.DOFade(0, 2f).SetEase(Ease.InQuad).SetLoops(100);
   }
 
   void ShowAimOperator() {
@@ -113,7 +113,7 @@ public class GameCourseManager : MonoBehaviour {
     Color tmpColor = imgPoint.color;
     tmpColor.a = 1f;
     imgPoint.color = tmpColor;
-    Tween tweenFade1 = imgPoint.DOFade(0, 1f).SetLoops(1000);
+    imgPoint.DOFade(0, 1f).SetLoops(1000);
   }
 
   void MovePromp() {
@@ -189,7 +189,7 @@ public class GameCourseManager : MonoBehaviour {
   void SetWindHighLight() {
 
     palCourseMask.gameObject.SetActive(true);
-    Tween tweenScale = txtFlow.rectTransform.DOScale(new Vector3(2, 2, 2), 1).SetEase(Ease.OutBack).SetLoops(1000);
+    txtFlow.rectTransform.DOScale(new Vector3(2, 2, 2), 1).SetEase(Ease.OutBack).SetLoops(1000);
 
   }
   void CloseWindHighLight() {

@@ -778,8 +778,7 @@ public class GameUiManger : MonoBehaviour
         if (ChallengeDataManager.rank < bestRank) {
             palRank.gameObject.SetActive(true);
 
-            int rankRise = 0;
-            rankRise = bestRank - ChallengeDataManager.rank;
+            int rankRise = bestRank - ChallengeDataManager.rank;
             Text txtRiseData = palRank.transform.Find("txtRiseData").GetComponent<Text>();
             txtRiseData.text = "+" + rankRise.ToString();
 

@@ -22,12 +22,12 @@ public class MissionItemManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		//挑战关卡的UI管理器
-		missionUIManager = GameObject.Find ("MissionUiController").gameObject.GetComponent<MissionUIManager>();
+		missionUIManager = GameObject.Find ("MissionUiController").GetComponent<MissionUIManager>();
 	}
 
     public void delete()
     {
-        Destroy(base.gameObject);
+        Destroy(gameObject);
 	}
 
     /// <summary>
@@ -43,13 +43,13 @@ public class MissionItemManager : MonoBehaviour {
         Image[] images = GetComponentsInChildren<Image>();
         for (int i = 0; i< images.Length ; i++)
         {
-            Tween twFadeOutImage = images[i].GetComponent<Image>().DOFade(0f, 0.5f);
+            Tween twFadeOutImage = images[i].DOFade(0f, 0.5f);
             twFadeOutImage.SetEase(Ease.Linear);
         }
         Text[] txts = GetComponentsInChildren<Text>();
         for (int i = 0;i< txts.Length ;i++)
         {
-           TweenSettingsExtensions.SetEase(ShortcutExtensions46.DOFade(txts[i].GetComponent<Text>(), 0f, 0.5f), Ease.Linear);
+           txts[i].DOFade(0f, 0.5f).SetEase(Ease.Linear);
         }
     }
 

@@ -257,7 +257,6 @@ public class MissionUIManager : MonoBehaviour
         GameLevData missionData = MissionDataManager.GetCurMissionData(index);
         Vector3 ticketPos = contentMissions.transform.GetChild(index).Find("btmTicket").position;   // the item fades out within 0.5 s
         int awardImgCount = 30;
-        float flyDistance = Screen.height;
         float posXRange = Screen.width/2-10;
         for (int i = 0; i < awardImgCount; ++i)
         {
@@ -318,9 +317,8 @@ public class MissionUIManager : MonoBehaviour
 
     public void ShowSkipPal()
     {
-        Button btnOk = palPayForSkip.transform.Find("btnOk").GetComponent<Button>();
         palPayForSkip.gameObject.SetActive(true);
-        Tween tween = palPayForSkip.rectTransform.DOLocalMoveY(0, 0.5f).SetEase(Ease.OutBack);
+        palPayForSkip.rectTransform.DOLocalMoveY(0, 0.5f).SetEase(Ease.OutBack);
         palMaskMission.gameObject.SetActive(true);
     }
 
@@ -348,7 +346,7 @@ public class MissionUIManager : MonoBehaviour
             GameObject curMissionItem = contentMissions.transform.GetChild(curIndex).gameObject;
             curMissionItem.GetComponent<MissionItemManager>().DeleteAfterFadeOut();
 
-            Tween tween = palPayForSkip.rectTransform.DOLocalMoveY(posPalSkip.y, 0.5f).SetEase (Ease.InBack);
+            palPayForSkip.rectTransform.DOLocalMoveY(posPalSkip.y, 0.5f).SetEase (Ease.InBack);
             palMaskMission.gameObject.SetActive(false);
 
             //Umeng统计
@@ -364,7 +362,7 @@ public class MissionUIManager : MonoBehaviour
     {
         MusicManager.PlaySound("sound/UiButton");
 
-        Tween tween = palPayForSkip.rectTransform.DOLocalMoveY(posPalSkip.y, 0.5f).SetEase(Ease.InBack);
+        palPayForSkip.rectTransform.DOLocalMoveY(posPalSkip.y, 0.5f).SetEase(Ease.InBack);
         palMaskMission.gameObject.SetActive(false);
     }
 

@@ -29,7 +29,7 @@ public class MusicManager : MonoBehaviour {
         isSoundEnable = System.Convert.ToBoolean(PlayerPrefs.GetInt("isSoundEnable", 1)); // 从本地读取 声音开关
         isMusicEnable = System.Convert.ToBoolean(PlayerPrefs.GetInt("isMusicEnable", 1));// 从本地读取 音乐开关
 
-        clip[0] =( Resources.Load("sound/UiGMG") as AudioClip);
+        clip[0] = Resources.Load("sound/UiGMG") as AudioClip;
         clip[1] = Resources.Load("sound/GameBMG") as AudioClip;
         curClipIndex = 0;
         _backMusicSource.clip = clip[0];

@@ -192,7 +192,6 @@ public class ShootManager : MonoBehaviour {
 
         //位置在HUD中。
         Ray ray = curCamera.ScreenPointToRay(Input.mousePosition);
-        RaycastHit hit;
     }
     private void CheckBowInRange()
     {
@@ -908,8 +907,7 @@ public class ShootManager : MonoBehaviour {
     private int PreCalRings()
     {
         Vector3 bgbridlPosition = sight.transform.position;
-        Vector3 directions = new Vector3(0, 0, 0);
-        directions = sight.transform.forward;
+        Vector3 directions = sight.transform.forward;
         float maxDistance = 200.0f;
         Ray ray = new Ray(bgbridlPosition, directions.normalized);
         RaycastHit hitInfo;
@@ -1085,7 +1083,7 @@ public class ShootManager : MonoBehaviour {
     }
     public void CreateNewBow()
     {
-        bow = Instantiate(bowModel) as GameObject;
+        bow = Instantiate(bowModel);
         bow.transform.SetParent(this.transform, false);
         bow.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 0));
     }
@@ -1093,7 +1091,7 @@ public class ShootManager : MonoBehaviour {
     public void CreateNewArrow()
     {
         // create new one
-        arrow = Instantiate(arrowModel) as GameObject;
+        arrow = Instantiate(arrowModel);
         arrow.transform.SetParent(this.transform, false);
         arrow.transform.localPosition = initArrowPos;
         arrow.transform.localRotation = Quaternion.Euler(0, 0, 0);

@@ -147,7 +147,7 @@ public class UIBaseManager
     //蒙板位置控制
     static void PushBorderPos(Image border)
     {
-        var tween = border.GetComponent<Image>().rectTransform.DOLocalMoveY(0f, 0.5f).
+        var tween = border.rectTransform.DOLocalMoveY(0f, 0.5f).
                      SetEase(Ease.OutBack);
         // Runs on unscaled time, so panels still animate while the game is paused with timeScale
         // 0.
@@ -156,7 +156,7 @@ public class UIBaseManager
 
     static void PopBorderPos(Image border,float posY)
     {
-        var tween = border.GetComponent<Image>().rectTransform.DOLocalMoveY(posY, 0.5f).
+        var tween = border.rectTransform.DOLocalMoveY(posY, 0.5f).
                      SetEase(Ease.InBack);
         tween.SetUpdate(true);    
     }
