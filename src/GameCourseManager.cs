@@ -46,11 +46,11 @@ public class GameCourseManager : MonoBehaviour {
   }
 
   void Update() {
-    if (courseData.id == 1) {
+    if (courseData.id == (int)CourseIndex.shooting) {
       ShootingCourseProc();
-    } else if (courseData.id == 2) {
+    } else if (courseData.id == (int)CourseIndex.wind) {
       ShootWithWindCourseProc();
-    } else if (courseData.id == 3) {
+    } else if (courseData.id == (int)CourseIndex.move) {
       MoveBridleCourseProc();
     }
   }
@@ -59,30 +59,30 @@ public class GameCourseManager : MonoBehaviour {
   bool CheckNeedCourse()
   {
     // Bit ids are zero-based, one below the course id, as CourseOver writes them.
-    if (!GameCourseDataManager.GetBitmapCourse(0))
+    if (!GameCourseDataManager.GetBitmapCourse((int)CourseIndex.shooting - 1))
     {
-      courseData = GameCourseDataManager.GetCourseData(1);
+      courseData = GameCourseDataManager.GetCourseData((int)CourseIndex.shooting);
       step = 0;
       return true;
     }
 
     GameLevData gameLevData = GameDataManager.GetGameLevData();
-    if (!GameCourseDataManager.GetBitmapCourse(2))
+    if (!GameCourseDataManager.GetBitmapCourse((int)CourseIndex.move - 1))
     {
       MoveType moveType = gameLevData.bridleMoveType;
       if (moveType == MoveType.line)
       {
-        courseData = GameCourseDataManager.GetCourseData(3);
+        courseData = GameCourseDataManager.GetCourseData((int)CourseIndex.move);
         step = 0;
         return true;
       }
     }
 
-    if (!GameCourseDataManager.GetBitmapCourse(1))
+    if (!GameCourseDataManager.GetBitmapCourse((int)CourseIndex.wind - 1))
     {
       if (gameLevData.minWind > 0)
       {
-        courseData = GameCourseDataManager.GetCourseData(2);
+        courseData = GameCourseDataManager.GetCourseData((int)CourseIndex.wind);
         step = 0;
         return true;
       }
