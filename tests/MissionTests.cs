@@ -72,7 +72,7 @@ public class MissionTests : GameTest
     {
         PlayerPrefsX.SetIntList("MissionPool", new List<int> { 0, 1, 2, 3, 9 });   // the pool an earlier session kept
         StartGame();
-        MissionDataManager.FinishOneMission(9);                                    // passed in the game (J6)
+        MissionDataManager.FinishOneMission(9);                                    // passed in the game
         MenuSceneKit.Go("MissionSelect", BuildMissionScene);
         Host.Frames(2, 1f / 30);
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J9 challenge ranking, J14 social dialogs, the SDK step flows and the challenge rank rules.</summary>
+/// <summary>Challenge ranking, social dialogs, the SDK step flows and the challenge rank rules.</summary>
 public class RankingTests : GameTest
 {
     const string NoPicture = "error :Empty URL";   // without the SDK every face URL is empty: the download fails
@@ -102,7 +102,7 @@ public class RankingTests : GameTest
         Assert.Equal("", Txt(m.palRank, "txtRiseData"));
         Assert.Equal(gold + 250, GameDataManager.gold);
         Assert.Equal((gold + 250).ToString(), Txt(m.topUiManager.btnGold, "txtGold"));
-        // Every face is fetched: the podium's 3, each of the 5 rows (issue 7) and the top bar's.
+        // Every face is fetched: the podium's 3, each of the 5 rows and the top bar's.
         Host.Frame();
         Assert.Equal(pictures + 9, NoPictureCount());
 
@@ -263,7 +263,7 @@ public class RankingTests : GameTest
         Assert.DoesNotContain(Host.AndroidCalls, c => c.Method == "onPlayEvent" && (int)c.Args[0] == 16);   // the board was never asked for
     }
 
-    /// <summary>Issue 5: a better best gives a better rank; each rank reward is paid once.</summary>
+    /// <summary>A better best gives a better rank; each rank reward is paid once.</summary>
     [Fact]
     public void BetterBestScore_GivesBetterRank_PaysRewardOnce()
     {
